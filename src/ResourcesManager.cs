@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+using com.talnotia.cs;
+using com.ixrinia.mrd;
+using com.talnotia.cs.lobby;
+
+public class ResourcesManager :TUSingleton<ResourcesManager>
+{
+	Dictionary<string, Object> prefabDic=new Dictionary<string, Object>();
+	Dictionary<string, Object[]> prefabArrDic=new Dictionary<string, Object[]>();
+	public ResourcesManager () :base(false){
+	}
+
+	public override void Awake(){
+		base.Awake();
+	}
+	public T Load<T>(string path) where T:Object{
+		// Keyed by path only: a later Load with another T gets the first object, possibly null
+		// after the cast.
+		if(prefabDic.ContainsKey(path)){
+			return prefabDic[path] as T;
+		}
+		var go = Resources.Load(path, typeof(T)); 
+		// Failed loads stay cached as null until Release.
+		prefabDic.Add(path, go);
+		return go as T;
+	}
+	public Object[] LoadAll(string path){
+		if(prefabArrDic.ContainsKey(path)){
+			return prefabArrDic[path] ;
+		}
+		var gos = Resources.LoadAll(path); 
+		prefabArrDic.Add(path, gos);
+		return gos as Object[];
+	}
+	public void Release(){
+		prefabDic.Clear();
+		prefabArrDic.Clear();
+	}
+}
