@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using jalriNor.Excel;
-using jalriNor.Framework;
-using jalriNor.Framework.Interface;
 using jalriNor.Cs;
-using jalriNor.Service;
 
 /// <summary>
 /// Scene-spanning game state: current game, timer, score and per-game prop counts, with only the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using jalriNor.Excel;
 using jalriNor.Datas.Sqlites.Orm;
-using jalriNor.Datas.Sqlites.Orm.Attribuions;
 using jalriNor.Cs;
 
 public class GameMain : MonoBehaviour {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using com.talnotia.cs;
-using com.ixrinia.mrd;
-using com.talnotia.cs.lobby;
 using DG.Tweening;
 
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.talnotia.cs;
-using com.ixrinia.mrd;
-using com.talnotia.cs.lobby;
 
 public class ResourcesManager :TUSingleton<ResourcesManager>
 {
 	Dictionary<string, Object> prefabDic=new Dictionary<string, Object>();
 	Dictionary<string, Object[]> prefabArrDic=new Dictionary<string, Object[]>();
-	public ResourcesManager () :base(false){
+	public ResourcesManager () {
 	}
 
 	public override void Awake(){

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Carnival.Tests
+{
+    /// <summary>
+    /// Each test starts a fresh world on a fresh persistentDataPath, with the game's statics as a new
+    /// process has them, and can boot the first scene the way the start does.
+    /// </summary>
+    public abstract class World : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "carnival-tests", Guid.NewGuid().ToString("N"));
+
+        protected World()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+            NewProcess();
+        }
+
+        /// <summary>As if the player started again over the same data folder.</summary>
+        protected static void NewProcess()
+        {
+            foreach (Type t in typeof(GameMain).Assembly.GetTypes())
+                if (t.TypeInitializer != null && !t.ContainsGenericParameters) t.TypeInitializer.Invoke(null, null);
+            foreach (Type t in new[] { typeof(GameContext), typeof(FlurryLogger) })
+                typeof(jalriNor.Cs.Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            PlayerLoop.NewWorld();
+        }
+
+        protected static GameContext Context { get { return jalriNor.Cs.Singleton<GameContext>.Instance; } }
+
+        /// <summary>Boots the first scene and runs until its mask has loaded MainScene.</summary>
+        protected static void Boot()
+        {
+            FirstScene.Load();
+            for (int i = 0; i < 200 && PlayerLoop.LoadedScene != "MainScene"; i++) PlayerLoop.Frame();
+            PlayerLoop.Frame();
+        }
+
+        /// <summary>Fails on any error or exception the game logged.</summary>
+        protected static void AssertNoErrors()
+        {
+            Assert.True(PlayerLoop.Errors.Count == 0, string.Join("\n", PlayerLoop.Errors));
+        }
+
+        public void Dispose()
+        {
+            SqliteConnection.ClearAllPools();
+            try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        }
+    }
+}
