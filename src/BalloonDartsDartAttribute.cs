@@ -111,14 +111,14 @@ public class BalloonDartsDartAttribute : BaseBehaviour
         if (attr.mode == 2)
         {
             int tickets_count = 10;
-            yX.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
+            jalriNor.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
             Flurry.TicketsOut("BalloonDarts", tickets_count);
             GameBalloonDartsUI.singlton.ShowTicket(10);
         }
         // The multiplier also scales penalties, e.g. a black balloon with an X3 bonus gives -6.
         addScore *= CheckReward(other.transform);
         GameBaseData.singleton.score += addScore;
-        yX.Cs.Singleton<GameContext>.Instance.bd_addup_score += addScore;
+        jalriNor.Cs.Singleton<GameContext>.Instance.bd_addup_score += addScore;
         TUSingleton<FlyManager>.singleton.PlayWorld(FlyType.Score,addScore.ToString(),other.transform.position,Vector3.up*0.2f,1,0);
 
         TUSingleton<GameEffectManager>.singleton.PlayWorldEffect(EffectType.balloon_blash, other.transform.position, false, dartGameMain.effectParent, 5);
@@ -182,7 +182,7 @@ public class BalloonDartsDartAttribute : BaseBehaviour
 
         DestroyReward(tp, "Ticket(Clone)", () => {
             int tickets_count = 10;
-            yX.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
+            jalriNor.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
             Flurry.TicketsOut("BalloonDarts", tickets_count);
             GameBalloonDartsUI.singlton.ShowTicket(10);
         });

@@ -1,5 +1,5 @@
 using UnityEngine;
-using yX.Cs;
+using jalriNor.Cs;
 
 public class BasketballCheck : BaseBehaviour {
     public bool isEntrance = true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using jalriNor.UIEngine;
 
 /// <summary>
 /// 玩具机抓手碰撞触发器

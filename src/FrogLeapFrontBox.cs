@@ -1,5 +1,4 @@
 using UnityEngine;
-using jalriNor.UIEngine.Utils;
 using Object = UnityEngine.Object;
 
 public class FrogLeapFrontBox : BaseBehaviour

@@ -110,7 +110,7 @@ public class FrogLeapGameMain : MonoBehaviour
 				GameBaseData.singleton.isShowFailed = true;
 			} else {
 				int rewardTicket = GameBaseData.singleton.rewardTicket;
-				Cs.Singleton<GameContext>.Instance.tickets += rewardTicket;
+				jalriNor.Cs.Singleton<GameContext>.Instance.tickets += rewardTicket;
 				Flurry.TicketsOut ("Frogleap", rewardTicket);
 				GameBaseData.singleton.isShowSucceful = true;
 			}
@@ -620,8 +620,8 @@ public class FrogLeapGameMain : MonoBehaviour
 	
 	public void GetHightScore()
 	{
-		if (GameBaseData.singleton.score > Cs.Singleton<GameContext>.Instance.fl_highest_score) {
-			Cs.Singleton<GameContext>.Instance.fl_highest_score = GameBaseData.singleton.score;
+		if (GameBaseData.singleton.score > jalriNor.Cs.Singleton<GameContext>.Instance.fl_highest_score) {
+			jalriNor.Cs.Singleton<GameContext>.Instance.fl_highest_score = GameBaseData.singleton.score;
 		}
 	}
 	

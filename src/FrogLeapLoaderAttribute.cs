@@ -74,7 +74,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 				pos = other.gameObject.transform.position + Vector3.up * 0.5f;
 				if (type == LoaderType.Ship && attribute.type == MissileType.Stone)
 				{
-					Cs.Singleton<GameContext>.Instance.fl_ships ++;
+					jalriNor.Cs.Singleton<GameContext>.Instance.fl_ships ++;
 					SoundController.singleton.Play(SoundType.fx_FL_boat);
 					HanleResult(15, 0, other.gameObject, false);
 				} 
@@ -205,7 +205,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 		
 		DestroyReward ("Ticket(Clone)", delegate() {
 			int ticket = 20;
-			Cs.Singleton<GameContext>.Instance.tickets += ticket;
+			jalriNor.Cs.Singleton<GameContext>.Instance.tickets += ticket;
 			Flurry.TicketsOut ("Frogleap", ticket);
 			GameFrogLeapUI.siglton.ShowTicket(ticket);
 			

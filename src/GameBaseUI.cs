@@ -440,7 +440,7 @@ public class GameBaseUI : BaseUI {
 		
 	}
 
-	protected void LevelShow(System.Action func) {
+	protected void LevelShow(System.Action func = null) {
 
 		if (!levelLabel)
 			return;

@@ -158,6 +158,11 @@ public class GameCoinPusherUI : GameBaseUI
 		base.PhonePauseCB();
 	}
 
+	private void ShowAds()
+	{
+		GameBaseData.singleton.ShowAds();
+	}
+
 	private void UseProp1()
 	{
 		UnityTUSingleton<SoundController>.singleton.Play(SoundType.fx_game_props);

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;
-using yX.Cs;
+using jalriNor.Cs;
 
 public class GameDollCatcherUI : GameBaseUI
 {

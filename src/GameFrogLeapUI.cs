@@ -70,7 +70,7 @@ public class GameFrogLeapUI : GameBaseUI
 				GameBaseData.singleton.gameTime += 11f;
 				GameBaseData.singleton.canPlay = true;
 				this.flGameMain.PlayOn();
-				if (yX.Cs.Singleton<GameContext>.Instance.relive_tutorial)
+				if (jalriNor.Cs.Singleton<GameContext>.Instance.relive_tutorial)
 				{
 					this.ShowTicket(-400);
 				}

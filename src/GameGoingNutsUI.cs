@@ -2,8 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using com.bratanor.sango;
-using yX.Cs;
+using jalriNor.Cs;
 using System.Linq;
 
 /// <summary>

@@ -14,6 +14,14 @@ public enum CommonPrefabName
     coins_particle,
     collect_coin_particle,
 	share,
+	AddTime,
+	Ticket,
+	BounsX2_good,
+	BounsX2_bad,
+	BounsX3_good,
+	BounsX3_bad,
+	BounsX4_good,
+	BounsX4_bad,
 	tutorial
 }
 

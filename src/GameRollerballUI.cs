@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using System;
-using com.bratanor.sango;
-using yX.Cs;
+using jalriNor.Cs;
 
 public class GameRollerballUI : GameBaseUI
 {
@@ -154,8 +153,8 @@ public class GameRollerballUI : GameBaseUI
 			ShowProp1Num();
 			ShowProp2Num();
 			
-			ShowNum(ballNumLabel,1, "X" + sbGameMain.usedBallCount);	
-			ShowNum(bonusNumLabel,1, "X" + sbGameMain.bonusCount);
+			ShowNum(ballNumLabel,1, "X" + sbGameMain.usedBallCount,false);	
+			ShowNum(bonusNumLabel,1, "X" + sbGameMain.bonusCount,false);
 		} 
 		
 		ShowScore ();

@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using jalriNor.Frames;
 using jalriNor.Cs;
-using Excel;
 using jalriNor.Excel;
 
 /// <summary>
@@ -162,7 +160,7 @@ public class GameShootGalleryUI : GameBaseUI
         {
             ShowTargetScore();
 
-            ShowNum(bulletCountLabel, 1, "X" + cdGameMain.bulletCount);
+            ShowNum(bulletCountLabel, 1, "X" + cdGameMain.bulletCount, false);
             ShowProp1Num();
             ShowProp2Num();
         }
@@ -175,13 +173,13 @@ public class GameShootGalleryUI : GameBaseUI
         // dialog is shown, so each dialog opens once per raise.
         if (GameBaseData.singleton.isShowSucceful)
         {
-            ShowSuccessfulUI();
+            ShowSuccessfulUI(true);
             GameBaseData.singleton.isShowSucceful = false;
         }
 
         if (GameBaseData.singleton.isShowFailed)
         {
-            ShowFailedUI();
+            ShowFailedUI(true);
             GameBaseData.singleton.isShowFailed = false;
         }
     }

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using jalriNor.Frames;
 using jalriNor.Cs;
 using DG.Tweening;
-using jalriNor.LogHelper;
 using System.Collections.Generic;
 using jalriNor.Excel;
 
@@ -73,6 +71,8 @@ public class GamesSelectUI : BaseUI
 
         // feature
         DoodlePlatform.ShowFeatureview();
+
+        CheckGameUnlockTime();
 
         CheckGameIsFree();
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using jalriNor.Cs;
 
 public class GoingNutsNutAttribute : BaseBehaviour 
 {

@@ -1,7 +1,4 @@
 using UnityEngine;
-using com.talnotia.cs;
-using com.ixrinia.mrd;
-using com.talnotia.cs.lobby;
 
 //灯泡效果
 public class IllumeBulb : TUSingleton<IllumeBulb> {
@@ -17,7 +14,7 @@ public class IllumeBulb : TUSingleton<IllumeBulb> {
 	private bool isBright;
 	public bool isStop = false;
 	public float delay = 1 ;
-	public IllumeBulb ():base(false){}
+	public IllumeBulb (){}
 	public override void Awake()
 	{
 		base.Awake();

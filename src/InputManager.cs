@@ -1,7 +1,4 @@
 using UnityEngine;
-using com.talnotia.cs;
-using com.ixrinia.mrd;
-using com.talnotia.cs.lobby;
 
 /// <summary>
 /// Get* calls store the position they read; GetPosition returns the one from the latest call.

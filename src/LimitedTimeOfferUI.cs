@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using System;
 using jalriNor.Excel;
-using jalriNor.Frames;
 using jalriNor.Cs;
 using System.Collections.Generic;
 

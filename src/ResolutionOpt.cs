@@ -1,7 +1,4 @@
 using UnityEngine;
-using com.talnotia.cs;
-using com.ixrinia.mrd;
-using com.talnotia.cs.lobby;
 
 public class ResolutionOpt : BaseBehaviour {
 	int scaleWidth=0,scaleHeight=0;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using dr;
 
 /// <summary>
 /// 射击鸭子属性

@@ -335,7 +335,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			int count = 20;
 
 			GameContext.Instance.tickets += count;
-			jalriNor.Cs.Flurry.TicketsOut("ShootGallery",count);
+			Flurry.TicketsOut("ShootGallery",count);
 			GameShootGalleryUI.singlton.ShowTicket(count);
 		});
 
@@ -505,7 +505,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			rw.rotation = Quaternion.Euler(Vector3.zero);
 		}
 
-		ShootGalleryDuckAttribute attr = t.gameObject.AddComponentEx ("ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
+		ShootGalleryDuckAttribute attr = Utils.AddComponentEx (t.gameObject, "ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
 		attr.type = type;
 		attr.isTutorial = false;
 
@@ -591,11 +591,11 @@ public class ShootGalleryGameMain :BaseBehaviour {
 		target.localScale = Vector3.one;
 
 		ShootGalleryDuckAttribute attr;
-		attr = target.gameObject.AddComponentEx ("ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
+		attr = Utils.AddComponentEx (target.gameObject, "ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
 		attr.type = DuckType.Target_edge;
 
 		Transform center = target.FindChild ("Center");
-		attr = center.gameObject.AddComponentEx ("ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
+		attr = Utils.AddComponentEx (center.gameObject, "ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
 		attr.type = DuckType.Target_center;
 
 		// Slides in 10 units, stays 5 s, then slides back and is pooled; a shot earlier only
@@ -637,7 +637,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 		body.velocity = Vector3.left * 8f * rd + Vector3.up * 12f;
 		body.AddRelativeTorque(Vector3.forward * 100f);
 
-		ShootGalleryDuckAttribute attr = bottle.gameObject.AddComponentEx ("ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
+		ShootGalleryDuckAttribute attr = Utils.AddComponentEx (bottle.gameObject, "ShootGalleryDuckAttribute") as ShootGalleryDuckAttribute;
 		attr.type = DuckType.Bottle;
 	}
 

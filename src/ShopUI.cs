@@ -67,7 +67,7 @@ public class ShopUI : TUSingleton<ShopUI>
         int digit = 0;
         int perDigit = 11;
 
-        int ticket = yX.Cs.Singleton<GameContext>.Instance.tickets;
+        int ticket = jalriNor.Cs.Singleton<GameContext>.Instance.tickets;
         // Zero tickets still take one digit of width.
         if (ticket == 0)
         {
@@ -85,7 +85,7 @@ public class ShopUI : TUSingleton<ShopUI>
         sprite.leftAnchor.absolute = -40 - v;
         sprite.rightAnchor.absolute = 20 - v;
         label.rightAnchor.absolute = 15 + v * 2;
-        label.text = " " + yX.Cs.Singleton<GameContext>.Instance.tickets;
+        label.text = " " + jalriNor.Cs.Singleton<GameContext>.Instance.tickets;
     }
 
     void BuyBtnCB(int goodIndex, int num)

@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
 using System;
-using yX.Cs;
+using jalriNor.Cs;
 using Object = UnityEngine.Object;
 
 public class SlotUI : BaseUI

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using yX.Cs;
+using jalriNor.Cs;
 using DG.Tweening;
 
 /// <summary>
@@ -80,7 +80,7 @@ public class SuccessfulUI : TUSingleton<SuccessfulUI>
 	{
 		// The rate window appears at most once. Both flags must be set, and the level must be at
 		// least 1, or 2 for Doll_Catcher. The flag is cleared before opening.
-		if (yX.Cs.Singleton<GameContext>.Instance.game_tutorial&&yX.Cs.Singleton<GameContext>.Instance.showratewin)
+		if (jalriNor.Cs.Singleton<GameContext>.Instance.game_tutorial&&jalriNor.Cs.Singleton<GameContext>.Instance.showratewin)
 		{
 			int level=1;
 			if (GameBaseData.singleton.curGame==GameType.Doll_Catcher)
@@ -89,7 +89,7 @@ public class SuccessfulUI : TUSingleton<SuccessfulUI>
 			}
 			if (GameBaseData.singleton.gameLevel>=level)
 			{
-				yX.Cs.Singleton<GameContext>.Instance.showratewin=false;
+				jalriNor.Cs.Singleton<GameContext>.Instance.showratewin=false;
 				RateUI.singleton.Open();
 			}
 		}
@@ -101,31 +101,31 @@ public class SuccessfulUI : TUSingleton<SuccessfulUI>
 		int num=0;
 		if (GameBaseData.singleton.curGame==GameType.Balloon_Darts)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.bd_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.bd_highest_score;
 		}
-		else if (GameBaseData.singleton.curGame==GameType.Ball_Monkey)
+		else if (GameBaseData.singleton.curGame==GameType.Basketball)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.bm_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.bm_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Doll_Catcher)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.tm_highest_level;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.tm_highest_level;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Frog_Leap)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.fl_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.fl_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Going_Nuts)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.gn_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.gn_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Roller_Ball)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.sb_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.sb_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Shoot_Gallery)
 		{
-			num=yX.Cs.Singleton<GameContext>.Instance.cd_highest_score;
+			num=jalriNor.Cs.Singleton<GameContext>.Instance.cd_highest_score;
 		}
 		return num;
 	}

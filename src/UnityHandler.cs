@@ -32,8 +32,11 @@ public class UnityHandler : BaseBehaviour {
 		if (purchaseId < 6) {
 			int ticketNum = shopInfo [purchaseId].num;
 			Singleton<GameContext> .Instance.tickets += ticketNum;
-			if (TUSingleton<ShopUI>.singleton)
+			if (TUSingleton<ShopUI>.singleton) {
 				TUSingleton<ShopUI>.singleton.FreshTicket ();
+				if (TUSingleton<ShopUI>.singleton.buySuccessfulCallback != null)
+					TUSingleton<ShopUI>.singleton.buySuccessfulCallback ();
+			}
 			Flurry.TicketsPurchased (Flurry.purcharsedStr, Flurry.ticketPrice[purchaseId]);
 			Flurry.TicketsOut ("BuyTickets", ticketNum);
 		} else if (purchaseId == 6) {

@@ -35,3 +35,45 @@ INSERT INTO "Prop" VALUES
 ('Coin Pusher-2', 'Wall', 'prop_wall', 'Raises the side walls for 10 seconds.', 200),
 ('Roller Ball-1', 'Extra ball', 'prop_extraball', 'Adds 3 balls.', 150),
 ('Roller Ball-2', 'Bonus ball', 'prop_bonusball', 'Raises the bonus.', 200);
+
+
+-- Shop
+
+
+-- LimitTimeOffer
+
+
+-- DaliyReward
+
+
+-- AchievementInfo
+
+
+-- GameIntroduce
+
+
+-- SlotReward
+
+
+-- DartBalloon
+
+
+-- BasketballMachine
+
+
+-- CoinPusher (CoinPusherSave ships empty)
+
+
+-- ToyMachine
+
+
+-- FrogLeap
+
+
+-- GoingNut
+
+
+-- SkeeBall
+
+
+-- ClickDuck

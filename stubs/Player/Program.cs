@@ -7,7 +7,8 @@ using UnityEngine;
 
 public static class FirstScene
 {
-    /// <summary>Creates the first scene's objects: GameMain with what its Awake and Start find.</summary>
+    /// <summary>Creates the first scene's objects: GameMain with what its Awake and Start find, and
+    /// the UnityHandler that the host app's callbacks reach.</summary>
     public static void Load()
     {
         GameObject main = new GameObject("GameMain");
@@ -16,6 +17,7 @@ public static class FirstScene
         main.AddComponent<GameSceneManager>();
         main.AddComponent<ResourcesManager>();
         main.AddComponent<PoolManager>();
+        new GameObject("UnityHandler").AddComponent<UnityHandler>();
     }
 }
 

@@ -43,6 +43,40 @@ namespace Carnival.Tests
             PlayerLoop.Frame();
         }
 
+        /// <summary>A new scene object, under parent when given (an asset's child is part of the asset).</summary>
+        protected static GameObject Node(string name, Transform parent = null)
+        {
+            GameObject go = new GameObject(name);
+            if (parent != null) go.transform.parent = parent;
+            return go;
+        }
+
+        /// <summary>A new object holding a new T, under parent when given.</summary>
+        protected static T Add<T>(string name, Transform parent = null) where T : Component
+        {
+            return Node(name, parent).AddComponent<T>();
+        }
+
+        /// <summary>A prefab that Resources.Load finds at path; build its children under it with
+        /// Node/Add, adding components after parenting (an asset gets no messages).</summary>
+        protected static GameObject Prefab(string path)
+        {
+            GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            PlayerLoop.RegisterAsset(path, go);
+            return go;
+        }
+
+        /// <summary>Clicks a button the way NGUI does: runs its onClick list.</summary>
+        protected static void Click(UIButton button)
+        {
+            EventDelegate.Execute(button.onClick);
+        }
+
+        protected static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) PlayerLoop.Frame();
+        }
+
         /// <summary>Fails on any error or exception the game logged.</summary>
         protected static void AssertNoErrors()
         {
