@@ -50,9 +50,35 @@ INSERT INTO "Prop" VALUES
 
 
 -- GameIntroduce
+INSERT INTO "GameIntroduce" VALUES
+('Basketball', 'Shoot the balls into the moving hoops before time runs out.'),
+('Shoot Gallery', 'Tap the ducks to shoot them; mind your bullets.'),
+('Balloon Darts', 'Throw darts to burst the balloons.'),
+('Frog Leap', 'Launch the frogs onto the leaves and into the nests.'),
+('Going Nuts', 'Catch the falling nuts in the basket and dodge the bombs.'),
+('Doll Catcher', 'Steer the claw and grab the toys.'),
+('Coin Pusher', 'Drop coins to push the others over the edge.'),
+('Roller Ball', 'Roll the balls up the ramp into the scoring rings.');
 
 
 -- SlotReward
+INSERT INTO "SlotReward" VALUES
+('1', 'tickets-100', '0_0', 'Tickets'),
+('2', 'tickets-500', '1_0', 'Tickets'),
+('3', 'frozenTime-1', '2_0', 'prop_freeze'),
+('4', 'BM_bouquet-1', '3_0', 'prop_colorball'),
+('5', 'CD_bullet-1', '0_1', 'prop_bullet'),
+('6', 'BD_1Dart-1', '1_1', 'prop_extradarts'),
+('7', 'FL_goldFinger-1', '2_1', 'prop_goldhand'),
+('8', 'GN_2score-1', '3_1', 'prop_heart'),
+('9', 'TM_pawTicket-1', '0_2', 'prop_extraclaw'),
+('10', 'CP_1coin-2', '1_2', 'prop_extracoins'),
+('11', 'SB_1Ball-1', '2_2', 'prop_extraball'),
+('12', 'TM_godHand-1', '3_2', 'prop_extradoll'),
+('13', 'CP_wall-1', '0_3', 'prop_wall'),
+('14', 'BD_4Dart-1', '1_3', 'prop_burstdart'),
+('15', 'SB_3Score-1', '2_3', 'prop_bonusball'),
+('16', 'tickets-1000', '3_3', 'Tickets');
 
 
 -- DartBalloon

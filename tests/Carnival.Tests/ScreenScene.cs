@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Carnival.Tests
+{
+    /// <summary>
+    /// What the hub's screens share: the pooled sound and shop/dialog prefabs, the scene's UI root with
+    /// its cameras and ColorHelper, and entering a scene the way the hub's buttons do (under the mask).
+    /// </summary>
+    public abstract class ScreenScene : World, IDisposable
+    {
+        /// <summary>World re-invokes type initializers, but .NET runs one only once per process, so
+        /// Flurry's tables keep a booted test's entries and the next boot throws in Flurry.Init:
+        /// empty them before and after, as a new process has them.</summary>
+        protected ScreenScene() { ClearFlurry(); }
+
+        void IDisposable.Dispose()
+        {
+            ClearFlurry();
+            Dispose();
+        }
+
+        static void ClearFlurry()
+        {
+            Flurry.propStr.Clear();
+            ((IDictionary)typeof(Flurry).GetField("gameStr", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        }
+
+        /// <summary>Registers the prefabs the screens load, then boots to MainScene.</summary>
+        protected static void BootWithPrefabs()
+        {
+            Prefab("Audio/SoundObject").AddComponent<AudioSource>();
+
+            GameObject shop = Prefab("UI/ShopUI");
+            ShopUI s = shop.AddComponent<ShopUI>();
+            s.title = Add<UILabel>("Title", shop.transform);
+            s.goodsTsf = Node("Goods", shop.transform).transform;
+            s.window = Node("Window", shop.transform).transform;
+            s.ticketTsf = Add<UISprite>("Ticket", shop.transform).transform;
+            Add<UILabel>("Num", s.ticketTsf);
+            s.closeBtn = Button("Close", shop.transform);
+
+            GameObject dialog = Prefab("UI/DialogUI");
+            DialogUI d = dialog.AddComponent<DialogUI>();
+            d.leftBtn = Button("Left", dialog.transform);
+            d.rightBtn = Button("Right", dialog.transform);
+            d.leftIocn = Add<UISprite>("LeftIcon", dialog.transform);
+            d.rightIocn = Add<UISprite>("RightIcon", dialog.transform);
+            d.leftPorpPrice = Add<UILabel>("LeftPrice", dialog.transform);
+            d.rightPorpPrice = Add<UILabel>("RightPrice", dialog.transform);
+            d.closeBtn = Button("Close", dialog.transform);
+            d.nameLabel = Add<UILabel>("Name", dialog.transform);
+            d.desLabel = Add<UILabel>("Des", dialog.transform);
+
+            Prefab("Arrow").AddComponent<MeshRenderer>();
+            Boot();
+        }
+
+        /// <summary>Enters a scene through GameSceneManager and waits until its mask is gone; then
+        /// builds that scene's UI root (with the NGUI camera) and ColorHelper.</summary>
+        protected static Transform Enter(Action enter, string scene)
+        {
+            enter();
+            for (int i = 0; i < 200 && PlayerLoop.LoadedScene != scene; i++) PlayerLoop.Frame();
+            PlayerLoop.Run(1f);
+            Assert.False(MaskTransfer.singleton.gameObject.active);
+            Transform root = Add<UIRoot>("UI Root").transform;
+            Add<Camera>("Camera", root).gameObject.AddComponent<UICamera>();
+            Add<ColorHelper>("ColorHelper");
+            return root;
+        }
+
+        protected static UIButton Button(string name, Transform parent)
+        {
+            UIButton b = Add<UIButton>(name, parent);
+            b.gameObject.AddComponent<UISprite>();
+            return b;
+        }
+
+        protected static bool Shown(Component c) { return c.gameObject.active; }
+
+        protected static bool ShopOpen { get { return TUSingleton<ShopUI>.singleton && TUSingleton<ShopUI>.singleton.gameObject.active; } }
+    }
+}
