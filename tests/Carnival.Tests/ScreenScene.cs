@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,25 +8,8 @@ namespace Carnival.Tests
     /// What the hub's screens share: the pooled sound and shop/dialog prefabs, the scene's UI root with
     /// its cameras and ColorHelper, and entering a scene the way the hub's buttons do (under the mask).
     /// </summary>
-    public abstract class ScreenScene : World, IDisposable
+    public abstract class ScreenScene : World
     {
-        /// <summary>World re-invokes type initializers, but .NET runs one only once per process, so
-        /// Flurry's tables keep a booted test's entries and the next boot throws in Flurry.Init:
-        /// empty them before and after, as a new process has them.</summary>
-        protected ScreenScene() { ClearFlurry(); }
-
-        void IDisposable.Dispose()
-        {
-            ClearFlurry();
-            Dispose();
-        }
-
-        static void ClearFlurry()
-        {
-            Flurry.propStr.Clear();
-            ((IDictionary)typeof(Flurry).GetField("gameStr", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        }
-
         /// <summary>Registers the prefabs the screens load, then boots to MainScene.</summary>
         protected static void BootWithPrefabs()
         {

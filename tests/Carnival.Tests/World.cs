@@ -26,8 +26,11 @@ namespace Carnival.Tests
         /// <summary>As if the player started again over the same data folder.</summary>
         protected static void NewProcess()
         {
+            // .NET runs a type initializer once per process, so the game's static tables are
+            // emptied here as a new process has them (its scene singletons are destroyed objects).
             foreach (Type t in typeof(GameMain).Assembly.GetTypes())
-                if (t.TypeInitializer != null && !t.ContainsGenericParameters) t.TypeInitializer.Invoke(null, null);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!t.ContainsGenericParameters && !f.IsLiteral && f.GetValue(null) is System.Collections.IDictionary table) table.Clear();
             foreach (Type t in new[] { typeof(GameContext), typeof(FlurryLogger) })
                 typeof(jalriNor.Cs.Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             PlayerLoop.NewWorld();
