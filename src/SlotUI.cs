@@ -455,7 +455,7 @@ public class SlotUI : BaseUI
                 freshRewards.Add(rewards[i]);
             }
         }
-        for (int i = 0; i < freshRewards.Count; i++)
+        for (int i = 0, n = freshRewards.Count; i < n; i++)
         {
             // The wheel takes ten entries in all: three fixed and up to seven random ones without
             // repeats.

@@ -72,13 +72,7 @@ INSERT INTO "SlotReward" VALUES
 ('7', 'FL_goldFinger-1', '2_1', 'prop_goldhand'),
 ('8', 'GN_2score-1', '3_1', 'prop_heart'),
 ('9', 'TM_pawTicket-1', '0_2', 'prop_extraclaw'),
-('10', 'CP_1coin-2', '1_2', 'prop_extracoins'),
-('11', 'SB_1Ball-1', '2_2', 'prop_extraball'),
-('12', 'TM_godHand-1', '3_2', 'prop_extradoll'),
-('13', 'CP_wall-1', '0_3', 'prop_wall'),
-('14', 'BD_4Dart-1', '1_3', 'prop_burstdart'),
-('15', 'SB_3Score-1', '2_3', 'prop_bonusball'),
-('16', 'tickets-1000', '3_3', 'Tickets');
+('10', 'tickets-1000', '1_2', 'Tickets');
 
 
 -- DartBalloon
