@@ -38,15 +38,50 @@ INSERT INTO "Prop" VALUES
 
 
 -- Shop
+INSERT INTO "Shop" VALUES
+('0', 'Tickets_1', 100, 1.99),
+('1', 'Tickets_2', 300, 4.99),
+('2', 'Tickets_3', 700, 9.99),
+('3', 'Tickets_4', 1600, 19.99),
+('4', 'Tickets_5', 4500, 49.99);
 
 
 -- LimitTimeOffer
+INSERT INTO "LimitTimeOffer" VALUES
+('0', 'All games unlocked, 2000 tickets and 5 freezes!', 4.99, ''),
+('1', 'tickets', 2000, 'Tickets'),
+('2', 'frozenTime', 5, 'prop_freeze');
 
 
 -- DaliyReward
+INSERT INTO "DaliyReward" VALUES
+('1', 'tickets', 20),
+('2', 'tickets', 30),
+('3', 'tickets', 40),
+('4', 'tickets', 50),
+('5', 'tickets', 60),
+('6', 'tickets', 80),
+('7', 'tickets', 100);
 
 
 -- AchievementInfo
+INSERT INTO "AchievementInfo" VALUES
+('BM_1', 'Basketball', 'Hoop Star', 'Score 100 in one Basketball game', 'achievement_bm', 'BM_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('BM_2', 'Basketball', 'Hoop Master', 'Score 1000 in all Basketball games', 'achievement_bm', 'BM_addup_score>=1000', 'BM_bouquet', 2, 'prop_colorball', 0, 0),
+('CD_1', 'Shoot Gallery', 'Sharp Shooter', 'Score 100 in one Shoot Gallery game', 'achievement_cd', 'CD_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('CD_2', 'Shoot Gallery', 'Duck Hunter', 'Score 1000 in all Shoot Gallery games', 'achievement_cd', 'CD_addup_score>=1000', 'CD_bullet', 2, 'prop_bullet', 0, 0),
+('BD_1', 'Balloon Darts', 'Balloon Popper', 'Score 100 in one Balloon Darts game', 'achievement_bd', 'BD_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('BD_2', 'Balloon Darts', 'Dart Master', 'Score 1000 in all Balloon Darts games', 'achievement_bd', 'BD_addup_score>=1000', 'BD_1Dart', 2, 'prop_extradarts', 0, 0),
+('FL_1', 'Frog Leap', 'High Jumper', 'Score 100 in one Frog Leap game', 'achievement_fl', 'FL_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('FL_2', 'Frog Leap', 'Ship Sinker', 'Sink 20 ships in Frog Leap', 'achievement_fl', 'FL_ships>=20', 'FL_goldFinger', 2, 'prop_goldhand', 0, 0),
+('GN_1', 'Going Nuts', 'Nut Catcher', 'Score 100 in one Going Nuts game', 'achievement_gn', 'GN_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('GN_2', 'Going Nuts', 'Nut Collector', 'Score 1000 in all Going Nuts games', 'achievement_gn', 'GN_addup_score>=1000', 'GN_2score', 2, 'prop_heart', 0, 0),
+('TM_1', 'Doll Catcher', 'Claw Expert', 'Reach level 5 in Doll Catcher', 'achievement_tm', 'TM_highest_level>=5', 'tickets', 50, 'Tickets', 0, 0),
+('TM_2', 'Doll Catcher', 'Cat Lover', 'Catch 10 cats in Doll Catcher', 'achievement_tm', 'TM_addup_cat>=10', 'TM_pawTicket', 2, 'prop_extraclaw', 0, 0),
+('CP_1', 'Coin Pusher', 'Coin Pusher', 'Reach level 5 in Coin Pusher', 'achievement_cp', 'CP_userLevel>=5', 'tickets', 50, 'Tickets', 0, 0),
+('CP_2', 'Coin Pusher', 'Coin Hoarder', 'Hold 500 coins in Coin Pusher', 'achievement_cp', 'CP_userCoin>=500', 'CP_wall', 2, 'prop_wall', 0, 0),
+('SB_1', 'Roller Ball', 'Roller', 'Score 100 in one Roller Ball game', 'achievement_sb', 'SB_highest_score>=100', 'tickets', 50, 'Tickets', 0, 0),
+('SB_2', 'Roller Ball', 'Roller Master', 'Score 1000 in all Roller Ball games', 'achievement_sb', 'SB_addup_score>=1000', 'SB_1Ball', 2, 'prop_extraball', 0, 0);
 
 
 -- GameIntroduce

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Android bridge. UnityPlayer's currentActivity stands in for the host app's
 // Java side: ads, feature view, exit ads, rate, more games, quests and notifications are logged and
-// nothing is shown; getTime stands in for the time server and answers on the next frame to the
-// GameObject "UnityHandler"; purchase is billing and answers unpaid, so nothing is sent back.
+// nothing is shown; isNetworkOk answers PlayerLoop.NetworkOk (true unless a test cuts it); getTime
+// stands in for the time server and answers on the next frame to the GameObject "UnityHandler";
+// purchase is billing and answers unpaid, so nothing is sent back.
 using System;
 using System.Globalization;
 
@@ -38,7 +39,7 @@ namespace UnityEngine
             object answer;
             switch (methodName)
             {
-                case "isNetworkOk": answer = true; break;
+                case "isNetworkOk": answer = PlayerLoop.NetworkOk; break;
                 case "getUuid":
                 case "getModelid": answer = Environment.MachineName; break;
                 case "getStorageRoot": answer = Application.persistentDataPath; break;

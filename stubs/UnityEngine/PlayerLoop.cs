@@ -33,6 +33,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit ended the player.</summary>
         public static bool HasQuit { get; private set; }
 
+        /// <summary>What the host app's isNetworkOk answers (true in a new world); a test may cut it.</summary>
+        public static bool NetworkOk { get; set; }
+
         internal class Invocation
         {
             public string method;
@@ -60,6 +63,7 @@ namespace UnityEngine
             frameCount = 0;
             LoadedScene = null;
             HasQuit = false;
+            NetworkOk = true;
             Time.Reset();
             Input.Reset();
             Screen.Reset();
