@@ -1,32 +1,14 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using jalriNor.Excel;
 using UnityEngine;
 using Xunit;
 
 namespace Carnival.Tests
 {
-    public class HubTests : World, IDisposable
+    public class HubTests : World
     {
         GameMainScene hub;
-
-        public HubTests() { ClearFlurry(); }
-
-        void IDisposable.Dispose()
-        {
-            ClearFlurry();
-            Dispose();
-        }
-
-        /// <summary>World.NewProcess re-runs type initializers, which .NET 10 skips once they have
-        /// run: empty what GameMain.Awake fills (Flurry.Init), so the next boot is a new process's.</summary>
-        static void ClearFlurry()
-        {
-            Flurry.propStr.Clear();
-            ((IDictionary)typeof(Flurry).GetField("gameStr", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        }
 
         /// <summary>The child at path under root (made when missing), holding a T.</summary>
         static T At<T>(Transform root, string path) where T : Component
