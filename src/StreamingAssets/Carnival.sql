@@ -56,9 +56,15 @@ INSERT INTO "Prop" VALUES
 
 
 -- DartBalloon
+INSERT INTO "DartBalloon" VALUES
+(1, 1, 0, '', 1, '1,2', '0,1', '1,3', '1,1', '0,1.5', '', '1_2_3,0_1_2_3', '0_0_0,1_1_1_1', 30, 10, 20, 10),
+(2, 1, 0, '', 1, '1,2', '1,0', '2,4', '1.5,1', '0,1', '', '2_2_3,0_1_3', '0_1_0,0_0_0', 30, 10, 30, 15);
 
 
 -- BasketballMachine
+INSERT INTO "BasketballMachine" VALUES
+(1, 30, 1, '2', '0_0_0', 0, 1, 20, 10),
+(2, 30, 2, '2_3', '-1_0_0,1_0_0', 1, 1.5, 30, 15);
 
 
 -- CoinPusher (CoinPusherSave ships empty)

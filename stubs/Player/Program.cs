@@ -8,10 +8,11 @@ using UnityEngine;
 public static class FirstScene
 {
     /// <summary>Creates the first scene's objects: GameMain with what its Awake and Start find, and
-    /// the UnityHandler that the host app's callbacks reach.</summary>
+    /// the UnityHandler that the host app's callbacks reach. The kept object is not named "GameMain":
+    /// each game scene holds its own "GameMain" and finds it by that name.</summary>
     public static void Load()
     {
-        GameObject main = new GameObject("GameMain");
+        GameObject main = new GameObject("Main");
         main.AddComponent<GameMain>();
         main.AddComponent<GameBaseData>();
         main.AddComponent<GameSceneManager>();
