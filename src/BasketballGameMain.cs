@@ -107,9 +107,12 @@ public class BasketballGameMain : BaseBehaviour
 	
 	void InitFrameOribit(BasketballMachine info, OrbitType type, float speedRatio)
 	{
-		// Clears every frame under the shared parent, including pooled copies from the last level,
-		// before new ones are laid out.
-		Utils.DestroyChild(frame_tsf.parent);
+		// Clears the pooled copies from the last level under the shared parent before new ones are
+		// laid out; the scene's own frame is lifted out meanwhile, so it stays in play.
+		Transform frames = frame_tsf.parent;
+		frame_tsf.parent = null;
+		Utils.DestroyChild(frames);
+		frame_tsf.parent = frames;
 		
 		// For two or three frames, position is comma-separated per frame and score is
 		// '_'-separated, both in frame order. Any other frameNum leaves no frame set up.

@@ -8,6 +8,7 @@ namespace Carnival.Tests
     {
         BalloonDartsGameMain gm;
         GameBalloonDartsUI ui;
+        GameObject board;
         static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The BalloonDarts scene and its prefabs; the start button starts level 0.</summary>
@@ -39,6 +40,7 @@ namespace Carnival.Tests
             Node("Pos2", gm.platformSpawn).transform.position = new Vector3(1.5f, 1, 6);
             gm.specialBalloonSpawn = Node("SpecialSpawn").transform;
             gm.target = Node("Target").transform;
+            board = Node("Duckboard_01");
 
             ui = Hud<GameBalloonDartsUI>();
             ui.dartCountLabel = Add<UILabel>("Darts", ui.transform);
@@ -55,7 +57,7 @@ namespace Carnival.Tests
         static BalloonDartsBalloonAttribute Balloon(BalloonType type)
         {
             return GameObject.Find("Platforms").GetComponentsInChildren<BalloonDartsBalloonAttribute>()
-                .First(b => b.type == type && b.transform.localScale == Vector3.one);
+                .Where(b => b.type == type).OrderByDescending(b => b.transform.localScale.x).First();
         }
 
         static void Drag(GameObject main, ContinuousGesturePhase phase, float x = 360, float y = 300)
@@ -64,9 +66,9 @@ namespace Carnival.Tests
                 Fingers = new FingerGestures.FingerList(new FingerGestures.Finger()) });
         }
 
-        /// <summary>Aims and throws the waiting dart; it pops hit (if any), then sticks in the
+        /// <summary>Aims and throws the waiting dart; it pops hit (if any), then hits the back
         /// board; returns once the next dart waits.</summary>
-        GameObject Throw(BalloonDartsBalloonAttribute hit = null)
+        void Throw(BalloonDartsBalloonAttribute hit = null)
         {
             GameObject dart = Darts.GetChild(Darts.childCount - 1).gameObject;
             Drag(gm.gameObject, ContinuousGesturePhase.Started);
@@ -74,9 +76,8 @@ namespace Carnival.Tests
             Drag(gm.gameObject, ContinuousGesturePhase.Ended);
             Frames(12);
             if (hit) dart.SendMessage("OnTriggerEnter", hit.collider);
-            dart.SendMessage("OnCollisionEnter", new Collision(Node("Duckboard_01")));
+            dart.SendMessage("OnCollisionEnter", new Collision(board));
             Frames(20);
-            return dart;
         }
 
         [Fact]
@@ -97,7 +98,7 @@ namespace Carnival.Tests
             Assert.True(dart.active && !dart.rigidbody.isKinematic && dart.rigidbody.velocity.z > 0);
             Assert.False(Data.canPlay);
 
-            Frames(300);
+            Frames(300); // the clock runs down, so the time reward shows
             BalloonDartsBalloonAttribute red = Balloon(BalloonType.red);
             foreach (CommonPrefabName reward in new[] { CommonPrefabName.AddTime, CommonPrefabName.Ticket, CommonPrefabName.BounsX3_good })
                 PoolManager.singleton.CreateEx(GamePrefabLoad.singleton.commonPrefabs[reward].pre).transform.parent = red.transform.Find("Delete");
@@ -115,12 +116,128 @@ namespace Carnival.Tests
             Click(ui.prop2Btn);
             Assert.Equal(2, Context.bd_4dart);
             Throw(Balloon(BalloonType.yellow));
+            Assert.Equal(3, Darts.GetComponentsInChildren<BalloonDartsDartAttribute>().Count(d => !d.isTureDart && !d.rigidbody.isKinematic));
             Assert.Equal(11, gm.dartCount);
             Assert.Equal(11, Data.score);
 
             RunUntil(() => Shown<SuccessfulUI>(), 40);
             Assert.Equal(330, Context.tickets);
             Assert.Equal(new[] { 11, 11 }, new[] { Context.bd_highest_score, Context.bd_addup_score });
+            AssertNoErrors();
+        }
+
+        /// <summary>Five reds (15 points) then five misses; the success dialog shows the best
+        /// score and the tickets won, and the rate prompt when expected; Next starts the next level.</summary>
+        void WinLevel(int best, int won, bool rate)
+        {
+            for (int i = 0; i < 10; i++) Throw(i < 5 ? Balloon(BalloonType.red) : null);
+            RunUntil(() => Shown<SuccessfulUI>());
+            Frames(100);
+            SuccessfulUI win = TUSingleton<SuccessfulUI>.singleton;
+            Assert.Equal("Highest Score: " + best, win.highestScorelabel.text);
+            Assert.Equal("+" + won, win.reward.Find("Ticket/Label").GetComponent<UILabel>().text);
+            Assert.Equal(rate, Shown<RateUI>());
+            if (rate) Click(TUSingleton<RateUI>.singleton.rateCloseBtn);
+            int level = Data.gameLevel;
+            Click(win.nextLevelBtn);
+            Frames(30);
+            Assert.Equal(new[] { (level + 1) % 2, 10 }, new[] { Data.gameLevel, gm.dartCount });
+        }
+
+        [Fact]
+        public void InGameDialogsPauseSucceedRateBuyPropsPlayOnRestartAndQuit()
+        {
+            Context.game_tutorial = true;
+            Context.relive_tutorial = true;
+            StartGame();
+            PauseUI pause = TUSingleton<PauseUI>.singleton;
+            Click(ui.pauseBtn);
+            Frames(15);
+            Assert.True(Shown<PauseUI>() && Time.timeScale == 0);
+            Click(pause.continueBtn);
+            Frames(15);
+            Assert.True(!Shown<PauseUI>() && Time.timeScale == 1);
+
+            WinLevel(15, 20, false);
+            Assert.Equal(320, Context.tickets);
+            Context.bd_1dart = 0;
+            Click(ui.prop1Btn);
+            Assert.Equal(new[] { 170, 1 }, new[] { Context.tickets, Context.bd_1dart });
+            Context.bd_4dart = 0;
+            Click(ui.prop2Btn);
+            Frames(15);
+            Assert.True(Shown<ShopUI>() && Time.timeScale == 0 && Context.bd_4dart == 0);
+            Click(TUSingleton<ShopUI>.singleton.closeBtn);
+            Frames(15);
+            Assert.True(!Shown<ShopUI>() && Time.timeScale == 1);
+
+            FailedUI fail = TUSingleton<FailedUI>.singleton;
+            for (int i = 0; i < 10; i++) Throw();
+            RunUntil(() => Shown<FailedUI>());
+            Frames(100);
+            Assert.Equal("Get 10 seconds and 3 dart to play on", fail.playOnDescribeLabel.text);
+            Click(fail.playOnBtn);
+            Frames(15);
+            Assert.True(Shown<ShopUI>() && Shown<FailedUI>());
+            Click(TUSingleton<ShopUI>.singleton.closeBtn);
+            Context.tickets = 450;
+            Click(fail.playOnBtn);
+            Frames(15);
+            Assert.Equal(50, Context.tickets);
+            Assert.True(!Shown<FailedUI>() && Data.canPlay && gm.dartCount == 3 && Time.timeScale == 1);
+
+            for (int i = 0; i < 3; i++) Throw();
+            RunUntil(() => Shown<FailedUI>());
+            Frames(100);
+            Click(fail.restartBtn);
+            Frames(20);
+            Assert.True(!Shown<FailedUI>() && Data.canPlay && Data.gameLevel == 0 && Data.score == 0 && gm.dartCount == 10);
+
+            WinLevel(15, 20, false);
+            WinLevel(30, 30, true);
+            Assert.False(Context.showratewin);
+
+            Throw(Balloon(BalloonType.red));
+            Assert.Equal(33, Data.score);
+            PlayerLoop.PressKey(KeyCode.Escape);
+            Frames(15);
+            Assert.True(Shown<PauseUI>() && Time.timeScale == 0);
+            Click(pause.restartBtn);
+            Frames(20);
+            Assert.True(!Shown<PauseUI>() && Time.timeScale == 1 && Data.score == 0 && Data.gameLevel == 0);
+            Click(ui.pauseBtn);
+            Frames(15);
+            Click(pause.quitBtn);
+            RunUntil(() => PlayerLoop.LoadedScene == "SelectGame");
+            AssertNoErrors();
+        }
+
+        [Fact]
+        public void PlayOnIsFreeTheFirstTimeAndTimeNeverExceedsTheLevelTime()
+        {
+            StartGame();
+            for (int i = 0; i < 10; i++) Throw();
+            RunUntil(() => Shown<FailedUI>());
+            Frames(100);
+            FailedUI fail = TUSingleton<FailedUI>.singleton;
+            Assert.True(Data.gameTime > 20 && fail.fingerSprite.gameObject.active);
+            Click(fail.playOnTutorialBtn);
+            Frames(15);
+            Assert.True(Context.tickets == 300 && Context.relive_tutorial && gm.dartCount == 3);
+            Assert.Equal(30f, Data.gameTime);
+
+            BalloonDartsBalloonAttribute red = Balloon(BalloonType.red);
+            PoolManager.singleton.CreateEx(GamePrefabLoad.singleton.commonPrefabs[CommonPrefabName.AddTime].pre).transform.parent = red.transform.Find("Delete");
+            Throw(red);
+            Assert.InRange(Data.gameTime, 29f, 30f);
+
+            Throw();
+            Throw();
+            RunUntil(() => Shown<FailedUI>());
+            Frames(100);
+            Assert.False(fail.fingerSprite.gameObject.active);
+            Click(fail.quitBtn);
+            RunUntil(() => PlayerLoop.LoadedScene == "SelectGame");
             AssertNoErrors();
         }
     }
