@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -10,33 +9,9 @@ namespace Carnival.Tests
     /// What every mini-game scene holds besides its own GameMain: cameras and UI Root, the in-game
     /// managers, the dialog prefabs GameBaseUI loads and a HUD wired as GameBaseUI reads it.
     /// </summary>
-    public abstract class GameScene : World, IDisposable
+    public abstract class GameScene : World
     {
         protected static Transform UiRoot;
-
-        // World.NewProcess re-runs static initializers with TypeInitializer.Invoke, which this
-        // runtime skips once a type is initialized; every game test boots, so Flurry.Init would
-        // fill its tables twice. They are re-run before and after each test.
-        protected GameScene() { RerunStaticInitializers(); }
-
-        void IDisposable.Dispose()
-        {
-            RerunStaticInitializers();
-            Dispose();
-        }
-
-        static void RerunStaticInitializers()
-        {
-            foreach (Type t in typeof(GameMain).Assembly.GetTypes())
-            {
-                if (t.TypeInitializer == null || t.ContainsGenericParameters) continue;
-                DynamicMethod m = new DynamicMethod("cctor", null, null, t, true);
-                ILGenerator il = m.GetILGenerator();
-                il.Emit(OpCodes.Call, t.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                m.Invoke(null, null);
-            }
-        }
 
         /// <summary>Boots, picks the game as the select screen does, loads its scene with enter
         /// (a GameSceneManager entry) and builds the shared in-game pieces.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
@@ -26,11 +27,17 @@ namespace Carnival.Tests
         /// <summary>As if the player started again over the same data folder.</summary>
         protected static void NewProcess()
         {
-            // .NET runs a type initializer once per process, so the game's static tables are
-            // emptied here as a new process has them (its scene singletons are destroyed objects).
+            // .NET runs a type initializer once per process and TypeInitializer.Invoke skips it
+            // after that, so each is called again as a new process would run it.
             foreach (Type t in typeof(GameMain).Assembly.GetTypes())
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!t.ContainsGenericParameters && !f.IsLiteral && f.GetValue(null) is System.Collections.IDictionary table) table.Clear();
+            {
+                if (t.TypeInitializer == null || t.ContainsGenericParameters) continue;
+                DynamicMethod m = new DynamicMethod("cctor", null, null, t, true);
+                ILGenerator il = m.GetILGenerator();
+                il.Emit(OpCodes.Call, t.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                m.Invoke(null, null);
+            }
             foreach (Type t in new[] { typeof(GameContext), typeof(FlurryLogger) })
                 typeof(jalriNor.Cs.Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             PlayerLoop.NewWorld();
