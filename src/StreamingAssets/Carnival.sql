@@ -135,6 +135,12 @@ INSERT INTO "BasketballMachine" VALUES
 
 
 -- SkeeBall
+INSERT INTO "SkeeBall" VALUES
+(1, 20, 100),
+(2, 30, 150);
 
 
 -- ClickDuck
+INSERT INTO "ClickDuck" VALUES
+(1, 30, '90_1_2_2|-90_2_2_1|90_3_2_0,-90_2_3_2|90_1_2_1|-90_3_1_0', 1, 20, 20, 50),
+(2, 30, '90_1_3_2|-90_2_2_1|90_3_2_0,-90_2_3_2|90_1_3_1|-90_3_2_0', 1.5, 20, 30, 80);
