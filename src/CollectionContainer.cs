@@ -34,6 +34,8 @@ public class CollectionContainer : MonoBehaviour
 		Transform tran = transform;
 
 		List<Storage> storeages = SaveLoad.Load ();
+		if (storeages == null)
+			return;
 
 		// Saved records reuse existing children from the last one backwards. Once they run out,
 		// coins come from CoinSpawner.
