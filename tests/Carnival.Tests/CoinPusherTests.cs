@@ -83,6 +83,11 @@ namespace Carnival.Tests
             GameObject.Find("Collector").SendMessage("OnTriggerEnter", coin.collider);
         }
 
+        static GameObject Special(CoinType type)
+        {
+            return GameObject.Find("SpecialCoins").GetComponentsInChildren<CoinPusherCoinAttribute>().First(c => c.type == type).gameObject;
+        }
+
         /// <summary>A coin of the given prefab and type on the table, as the game makes them.</summary>
         static GameObject Coin(string prefab, CoinType type)
         {
@@ -179,8 +184,8 @@ namespace Carnival.Tests
             Assert.Equal("Lv:2", ui.level.text);
 
             int before = Count("Coins") + Count("BigCoins");
-            Collect(GameObject.Find("SpecialCoins").GetComponentsInChildren<CoinPusherCoinAttribute>().First(c => c.type == CoinType.diamond).gameObject);
-            Collect(GameObject.Find("SpecialCoins").GetComponentsInChildren<CoinPusherCoinAttribute>().First(c => c.type == CoinType.question).gameObject);
+            Collect(Special(CoinType.diamond));
+            Collect(Special(CoinType.question));
             Assert.Equal(new[] { 8, 4 }, new[] { gm.userExp, Context.cp_specialcoin });
             Frames(200);
             Assert.Equal(1, Count("BigCoins"));
@@ -248,15 +253,15 @@ namespace Carnival.Tests
             Frames(2);
             Assert.Equal(new[] { 34, 4, 1 }, new[] { Count("Coins"), Count("SpecialCoins"), Count("Toys") });
             Assert.Contains(Coins.GetComponentsInChildren<CoinPusherCoinAttribute>(), c => c.transform.position == new Vector3(1, 2, 3));
-            Tap();
             Collect(GameObject.Find("Toys").transform.GetChild(0).gameObject);
+            Collect(Special(CoinType.casino3));
             Transform box = Container(3);
             box.GetChild(2).position = new Vector3(4, 5, 6);
             box.GetChild(2).rigidbody.velocity = Vector3.up;
             Application.Quit();
             saved = GameMain.ins.model.SelectAll<CoinPusherSave>();
-            Assert.Equal(39, saved.Count);
-            Assert.Equal(35, saved.Count(r => r.name == "Coin"));
+            Assert.Equal(Enumerable.Range(0, 37), saved.Select(r => r.id));
+            Assert.Equal(new[] { 34, 3 }, new[] { saved.Count(r => r.name == "Coin"), saved.Count(r => r.name.StartsWith("Coin_")) });
             AssertNoErrors();
 
             NewProcess();
@@ -309,7 +314,7 @@ namespace Carnival.Tests
             Assert.Equal(new[] { 1, 49 }, new[] { gm.userLevel, gm.userExp });
             Collect(Coins.GetChild(0).gameObject);
             Frames(2);
-            Assert.Equal(new[] { 2, 0, 310 }, new[] { gm.userLevel, gm.userExp, Context.tickets });
+            Assert.Equal(new[] { 2, 0, 2 }, new[] { gm.userLevel, gm.userExp, Context.cp_userlevel });
             Assert.Equal("Lv:3", ui.level.text);
             Collect(Coin("Coin_big", CoinType.big));
             Frames(2);
