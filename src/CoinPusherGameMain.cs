@@ -231,9 +231,9 @@ public class CoinPusherGameMain : MonoBehaviour
 	private void InitGame()
 	{
 		GameBaseData.singleton.canPlay = true;
-		// The level-up ticket reward is indexed by gameLevel, while the experience cap below is
-		// indexed by userLevel; both indexes must stay inside the config table.
-		GameBaseData.singleton.rewardTicket = cfgInfo[GameBaseData.singleton.gameLevel].ticket;
+		// The level-up ticket reward and the experience cap below are both read from the row of
+		// the user's level, which must stay inside the config table.
+		GameBaseData.singleton.rewardTicket = cfgInfo[GameContext.Instance.cp_userlevel].ticket;
 		userCoinRecoverTime = freshUserCoinTime;
 		isLevelUp = false;
 		isPusherPush = false;
@@ -692,6 +692,7 @@ public class CoinPusherGameMain : MonoBehaviour
 			// Reads the config row for the new level, so the table needs one more entry than the
 			// highest level reached.
 			userExpMax = cfgInfo[userLevel].exp;
+			GameBaseData.singleton.rewardTicket = cfgInfo[userLevel].ticket;
 		}
 	}
 	

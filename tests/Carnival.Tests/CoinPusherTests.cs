@@ -306,7 +306,7 @@ namespace Carnival.Tests
         }
 
         [Fact]
-        public void TheLevelRisesWhenTheExperienceReachesTheLevelsRowAndStartsTheNextRow()
+        public void TheLevelRisesWhenTheExperienceReachesTheLevelsRowPaysItsTicketsAndStartsTheNextRow()
         {
             Context.cp_userlevel = 1;
             Context.cp_userexp = 49;
@@ -314,7 +314,7 @@ namespace Carnival.Tests
             Assert.Equal(new[] { 1, 49 }, new[] { gm.userLevel, gm.userExp });
             Collect(Coins.GetChild(0).gameObject);
             Frames(2);
-            Assert.Equal(new[] { 2, 0, 2 }, new[] { gm.userLevel, gm.userExp, Context.cp_userlevel });
+            Assert.Equal(new[] { 2, 0, 2, 315 }, new[] { gm.userLevel, gm.userExp, Context.cp_userlevel, Context.tickets });
             Assert.Equal("Lv:3", ui.level.text);
             Collect(Coin("Coin_big", CoinType.big));
             Frames(2);
