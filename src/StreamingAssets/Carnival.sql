@@ -129,9 +129,15 @@ INSERT INTO "BasketballMachine" VALUES
 
 
 -- FrogLeap
+INSERT INTO "FrogLeap" VALUES
+(1, 60, '0_1_0', '40_30', '40_30', 2, 20, 50),
+(2, 60, '1_0_1', '35_35', '35_35', 2.5, 30, 80);
 
 
 -- GoingNut
+INSERT INTO "GoingNut" VALUES
+(1, 60, 3, '0_1_2', '50_30', '30_30_20', '40_20', 2, 20, 300),
+(2, 60, 3, '0_1_2_3', '40_40', '35_30_20', '45_30_15', 3, 30, 500);
 
 
 -- SkeeBall
