@@ -9,7 +9,6 @@ namespace Carnival.Tests
         BalloonDartsGameMain gm;
         GameBalloonDartsUI ui;
         GameObject board;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The BalloonDarts scene and its prefabs; the start button starts level 0.</summary>
         void StartGame()

@@ -10,7 +10,6 @@ namespace Carnival.Tests
         GameBasketballUI ui;
         BasketballCheck hoop;
         BasketballFloorCheck floor;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The Basketball scene and its prefabs; the HUD's Start starts level 0.</summary>
         void StartGame()

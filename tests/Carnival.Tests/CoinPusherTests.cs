@@ -10,7 +10,6 @@ namespace Carnival.Tests
     {
         CoinPusherGameMain gm;
         GameCoinPusherUI ui;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The CoinPusher scene and its prefabs; GameMain's Start lays out the coins or
         /// offers the offline coins.</summary>

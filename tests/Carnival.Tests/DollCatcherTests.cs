@@ -9,7 +9,6 @@ namespace Carnival.Tests
         DollCatcherGameMain gm;
         GameDollCatcherUI ui;
         GameObject chute, paw;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The DollCatcher scene and its prefabs; the start button starts the level.</summary>
         void StartGame(int level = 0)

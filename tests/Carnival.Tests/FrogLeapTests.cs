@@ -9,7 +9,6 @@ namespace Carnival.Tests
         FrogLeapGameMain gm;
         GameFrogLeapUI ui;
         GameObject water;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The FrogLeap scene and its prefabs; the start button starts level 0.</summary>
         void StartGame()

@@ -13,6 +13,8 @@ namespace Carnival.Tests
     {
         protected static Transform UiRoot;
 
+        protected static GameBaseData Data { get { return GameBaseData.singleton; } }
+
         /// <summary>Boots, picks the game as the select screen does, loads its scene with enter
         /// (a GameSceneManager entry) and builds the shared in-game pieces.</summary>
         protected static void EnterGame(GameType game, Action enter)
@@ -41,13 +43,6 @@ namespace Carnival.Tests
             DialogPrefabs();
         }
 
-        static UIButton Btn(string name, Transform parent)
-        {
-            UIButton b = Add<UIButton>(name, parent);
-            b.gameObject.AddComponent<UISprite>();
-            return b;
-        }
-
         static T Labelled<T>(string name, Transform parent) where T : Component
         {
             T w = Add<T>(name, parent);
@@ -60,9 +55,9 @@ namespace Carnival.Tests
             Transform p = Prefab("UI/PauseUI").transform, w = Node("Window", p).transform;
             PauseUI pause = p.gameObject.AddComponent<PauseUI>();
             pause.window = w;
-            pause.continueBtn = Btn("Continue", w);
-            pause.restartBtn = Btn("Restart", w);
-            pause.quitBtn = Btn("Quit", w);
+            pause.continueBtn = Button("Continue", w);
+            pause.restartBtn = Button("Restart", w);
+            pause.quitBtn = Button("Quit", w);
             pause.titleLabel = Add<UILabel>("Title", w);
 
             p = Prefab("UI/SuccessfulUI").transform;
@@ -83,7 +78,7 @@ namespace Carnival.Tests
             Add<UISprite>("Right", win.reward);
             Add<UILabel>("Title", win.reward);
             Labelled<UISprite>("Ticket", win.reward);
-            win.nextLevelBtn = Btn("Next", w);
+            win.nextLevelBtn = Button("Next", w);
 
             p = Prefab("UI/FailedUI").transform;
             FailedUI fail = p.gameObject.AddComponent<FailedUI>();
@@ -92,27 +87,21 @@ namespace Carnival.Tests
             fail.titleSprite = Labelled<UISprite>("Title", w);
             fail.failedIconSprite = Add<UISprite>("Icon", w);
             fail.playOnDescribeLabel = Add<UILabel>("Describe", w);
-            fail.playOnBtn = Btn("PlayOn", w);
+            fail.playOnBtn = Button("PlayOn", w);
             fail.playOnticketLabel = Add<UILabel>("Price", fail.playOnBtn.transform);
-            fail.restartBtn = Btn("Restart", w);
-            fail.quitBtn = Btn("Quit", w);
+            fail.restartBtn = Button("Restart", w);
+            fail.quitBtn = Button("Quit", w);
             fail.ticketSprite = Labelled<UISprite>("Ticket", w);
             Transform tutorial = Add<UIWidget>("Tutorial", w).transform;
             fail.fingerSprite = Add<UISprite>("Finger", tutorial);
-            fail.playOnTutorialBtn = Btn("PlayOnFree", tutorial);
+            fail.playOnTutorialBtn = Button("PlayOnFree", tutorial);
 
-            p = Prefab("UI/ShopUI").transform;
-            ShopUI shop = p.gameObject.AddComponent<ShopUI>();
-            shop.window = p;
-            shop.title = Add<UILabel>("Title", p);
-            shop.goodsTsf = Node("Goods", p).transform;
-            shop.ticketTsf = Labelled<UISprite>("Ticket", p).transform;
-            shop.closeBtn = Btn("Close", p);
+            ShopPrefab();
 
             p = Prefab("UI/RateUI").transform;
             RateUI rate = p.gameObject.AddComponent<RateUI>();
-            rate.rateBtn = Btn("Rate", p);
-            rate.rateCloseBtn = Btn("Close", p);
+            rate.rateBtn = Button("Rate", p);
+            rate.rateCloseBtn = Button("Close", p);
         }
 
         /// <summary>The game's HUD under UI Root, every GameBaseUI part wired; Start runs next frame.</summary>
@@ -126,7 +115,7 @@ namespace Carnival.Tests
             ui.timeProgressBar = Add<UISprite>("TimeBar", t);
             ui.timeProgressBar.spriteName = "Timeline_green";
             ui.timeFrame = Add<UISprite>("TimeFrame", t);
-            ui.pauseBtn = Btn("Pause", t);
+            ui.pauseBtn = Button("Pause", t);
             ui.prop1Btn = PropButton("Prop1", t);
             ui.prop2Btn = PropButton("Prop2", t);
             ui.game = Node("Game", t);
@@ -144,7 +133,7 @@ namespace Carnival.Tests
 
         static UIButton PropButton(string name, Transform parent)
         {
-            UIButton b = Btn(name, parent);
+            UIButton b = Button(name, parent);
             Labelled<UISprite>("Num", b.transform);
             Add<UILabel>("Label", b.transform);
             Tween("Aperture", b.transform);

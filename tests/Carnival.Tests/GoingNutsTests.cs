@@ -10,7 +10,6 @@ namespace Carnival.Tests
         GoingNutsGameMain gm;
         GameGoingNutsUI ui;
         Collider box;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The GoingNuts scene and its prefabs; the start button starts level 0.</summary>
         void StartGame()

@@ -299,26 +299,6 @@ namespace Carnival.Tests
             AssertNoErrors();
         }
 
-        /// <summary>The ticket shop prefab, as the screens that open it load it.</summary>
-        static void ShopPrefab()
-        {
-            Transform shop = Prefab("UI/ShopUI").transform;
-            ShopUI ui = shop.gameObject.AddComponent<ShopUI>();
-            ui.title = At<UILabel>(shop, "Title");
-            ui.goodsTsf = Node("Goods", shop).transform;
-            for (int i = 0; i < 5; i++)
-            {
-                Transform pack = Node("Pack" + i, ui.goodsTsf).transform;
-                At<UILabel>(Button(pack, "BuyBtn").transform, "Price");
-                At<UILabel>(pack, "Num");
-                At<UISprite>(pack, "Icon/Sprite");
-            }
-            ui.ticketTsf = At<UISprite>(shop, "Ticket").transform;
-            At<UILabel>(ui.ticketTsf, "Label");
-            ui.window = Node("Window", shop).transform;
-            ui.closeBtn = Button(shop, "Close");
-        }
-
         [Fact]
         public void TheShopListsItsPacksAndAPaidPackAddsTicketsAndRunsTheRetry()
         {

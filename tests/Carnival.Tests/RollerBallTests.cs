@@ -12,7 +12,6 @@ namespace Carnival.Tests
         GameRollerballUI ui;
         Transform holes;
         GameObject gutter;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The RollerBall scene and its prefabs; the start button starts level 0.</summary>
         void StartGame()

@@ -15,14 +15,7 @@ namespace Carnival.Tests
         {
             Prefab("Audio/SoundObject").AddComponent<AudioSource>();
 
-            GameObject shop = Prefab("UI/ShopUI");
-            ShopUI s = shop.AddComponent<ShopUI>();
-            s.title = Add<UILabel>("Title", shop.transform);
-            s.goodsTsf = Node("Goods", shop.transform).transform;
-            s.window = Node("Window", shop.transform).transform;
-            s.ticketTsf = Add<UISprite>("Ticket", shop.transform).transform;
-            Add<UILabel>("Num", s.ticketTsf);
-            s.closeBtn = Button("Close", shop.transform);
+            ShopPrefab();
 
             GameObject dialog = Prefab("UI/DialogUI");
             DialogUI d = dialog.AddComponent<DialogUI>();
@@ -52,13 +45,6 @@ namespace Carnival.Tests
             Add<Camera>("Camera", root).gameObject.AddComponent<UICamera>();
             Add<ColorHelper>("ColorHelper");
             return root;
-        }
-
-        protected static UIButton Button(string name, Transform parent)
-        {
-            UIButton b = Add<UIButton>(name, parent);
-            b.gameObject.AddComponent<UISprite>();
-            return b;
         }
 
         protected static bool Shown(Component c) { return c.gameObject.active; }

@@ -9,7 +9,6 @@ namespace Carnival.Tests
         ShootGalleryGameMain gm;
         GameShootGalleryUI ui;
         GameObject water;
-        static GameBaseData Data { get { return GameBaseData.singleton; } }
 
         /// <summary>The ShootGallery scene and its prefabs; the start button starts level 0.</summary>
         void StartGame()

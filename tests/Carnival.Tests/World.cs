@@ -76,6 +76,35 @@ namespace Carnival.Tests
             return go;
         }
 
+        /// <summary>A button as NGUI builds one: a UIButton on a UISprite.</summary>
+        protected static UIButton Button(string name, Transform parent)
+        {
+            UIButton b = Add<UIButton>(name, parent);
+            b.gameObject.AddComponent<UISprite>();
+            return b;
+        }
+
+        /// <summary>The ticket shop prefab the screens load: a pack for each of the five Shop rows,
+        /// the ticket label and the close button.</summary>
+        protected static void ShopPrefab()
+        {
+            Transform shop = Prefab("UI/ShopUI").transform;
+            ShopUI ui = shop.gameObject.AddComponent<ShopUI>();
+            ui.title = Add<UILabel>("Title", shop);
+            ui.window = Node("Window", shop).transform;
+            ui.goodsTsf = Node("Goods", shop).transform;
+            for (int i = 0; i < 5; i++)
+            {
+                Transform pack = Node("Pack" + i, ui.goodsTsf).transform;
+                Add<UILabel>("Price", Button("BuyBtn", pack).transform);
+                Add<UILabel>("Num", pack);
+                Add<UISprite>("Sprite", Node("Icon", pack).transform);
+            }
+            ui.ticketTsf = Add<UISprite>("Ticket", shop).transform;
+            Add<UILabel>("Label", ui.ticketTsf);
+            ui.closeBtn = Button("Close", shop);
+        }
+
         /// <summary>Clicks a button the way NGUI does: runs its onClick list.</summary>
         protected static void Click(UIButton button)
         {
