@@ -70,8 +70,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        internal readonly Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class Camera : Behaviour
@@ -184,7 +183,6 @@ namespace UnityEngine
         public Collision(GameObject other) { gameObject = other; }
         public GameObject gameObject { get; private set; }
         public Transform transform { get { return gameObject.transform; } }
-        public Collider collider { get { return gameObject.GetComponent<Collider>(); } }
     }
 
     public struct LayerMask
@@ -262,9 +260,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-        /// <summary>The last clip played; nothing is animated.</summary>
-        public string playing { get; private set; }
-
         public AnimationState this[string name]
         {
             get
@@ -275,20 +270,16 @@ namespace UnityEngine
             }
         }
 
-        public bool Play(string animation)
-        {
-            playing = animation;
-            return true;
-        }
+        /// <summary>Nothing is animated.</summary>
+        public bool Play(string animation) { return true; }
     }
 
     public class ParticleSystem : Component
     {
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
+        public void Play() { }
+        public void Play(bool withChildren) { }
         public void Clear() { }
         public void Clear(bool withChildren) { }
     }
