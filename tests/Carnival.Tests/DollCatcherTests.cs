@@ -60,9 +60,7 @@ namespace Carnival.Tests
             }
             ui.pawTicketNumLabel = Add<UILabel>("PawTickets", t);
             ui.getDoll = Add<UISprite>("GetDoll", t).transform;
-            ui.startPlayWin = Node("StartWin", t).transform;
-            Add<UILabel>("Name", Node("Title", Node("Window", ui.startPlayWin).transform).transform);
-            ui.startPlayBtn = Add<UIButton>("Start", ui.startPlayWin);
+            ui.startPlayWin = StartWindow(t, out ui.startPlayBtn);
             Frames(10);
             Data.gameLevel = level;
             Random.seed = 0;

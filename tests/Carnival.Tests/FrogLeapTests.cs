@@ -46,9 +46,7 @@ namespace Carnival.Tests
             ui.goldHand = Add<UISprite>("GoldHand", ui.transform);
             ui.goldHand.gameObject.AddComponent<TweenAlpha>();
             ui.pauseTimeLabel = Add<UILabel>("PauseTime", ui.transform);
-            ui.startPlayWin = Node("StartWin", ui.transform).transform;
-            Add<UILabel>("Name", Node("Title", Node("Window", ui.startPlayWin).transform).transform);
-            ui.startPlayBtn = Add<UIButton>("Start", ui.startPlayWin);
+            ui.startPlayWin = StartWindow(ui.transform, out ui.startPlayBtn);
             Frames(10);
             Click(ui.startPlayBtn);
             Frames(20);

@@ -131,6 +131,15 @@ namespace Carnival.Tests
             return ui;
         }
 
+        /// <summary>A game's start window under its HUD: its title and start button.</summary>
+        protected static Transform StartWindow(Transform hud, out UIButton start)
+        {
+            Transform win = Node("StartWin", hud).transform;
+            Add<UILabel>("Name", Node("Title", Node("Window", win).transform).transform);
+            start = Add<UIButton>("Start", win);
+            return win;
+        }
+
         static UIButton PropButton(string name, Transform parent)
         {
             UIButton b = Button(name, parent);

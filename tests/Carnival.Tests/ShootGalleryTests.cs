@@ -35,9 +35,7 @@ namespace Carnival.Tests
             ui = Hud<GameShootGalleryUI>();
             ui.bulletCountLabel = Add<UILabel>("Bullets", ui.transform);
             ui.pauseTimeLabel = Add<UILabel>("PauseTime", ui.transform);
-            ui.startPlayWin = Node("StartWin", ui.transform).transform;
-            Add<UILabel>("Name", Node("Title", Node("Window", ui.startPlayWin).transform).transform);
-            ui.startPlayBtn = Add<UIButton>("Start", ui.startPlayWin);
+            ui.startPlayWin = StartWindow(ui.transform, out ui.startPlayBtn);
             Frames(10);
             Click(ui.startPlayBtn);
             Frames(2);
