@@ -50,9 +50,9 @@ public class GameDollCatcherUI : GameBaseUI
 			};
 			TUSingleton<FailedUI>.singleton.restartCallback = delegate()
 			{
-				// Restart is ignored unless the game main allows control. The level goes back to 0
-				// before Play, so Play starts at the first level.
-				if (this.tmGameMain.canCtr)
+				// Restart is ignored unless the game main allows control or play has ended. The level
+				// goes back to 0 before Play, so Play starts at the first level.
+				if (this.tmGameMain.canCtr || !GameBaseData.singleton.canPlay)
 				{
 					this.ShowFailedUI(false);
 					GameBaseData.singleton.gameLevel = 0;

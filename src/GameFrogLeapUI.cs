@@ -136,6 +136,10 @@ public class GameFrogLeapUI : GameBaseUI
 			this.ShowTargetScore();
 			this.ShowProp1Num();
 			this.ShowProp2Num();
+			if (this.flGameMain.isShowPowerbar)
+			{
+				this.ShowPowerbar();
+			}
 		}
 		// Time and score are refreshed even while play is disabled, so they stay current behind
 		// the dialogs.

@@ -319,6 +319,8 @@ public class GameMainScene : BaseUI
 		EventDelegate.Set(exitNoBtn.onClick, delegate()
 		{
 			exitUI.SetActiveRecursively(false);
+			GameBaseData.singleton.canDragCamera = true;
+			isExitWinShow = false;
 			DoodlePlatform.HideExitAds();
 			DoodlePlatform.ShowFeatureview(); 
         });

@@ -344,6 +344,7 @@ public class GamesSelectUI : BaseUI
                 return;
             }
             GameContext.Instance.tickets -= curGameInfo.ticket;
+            BuyGameCB();
         }
         else
         {

@@ -107,6 +107,7 @@ public class ShopUI : TUSingleton<ShopUI>
         // closeCallback runs right away without waiting for the animation.
         PoolManager.singleton.DestroyEx(gameObjectCached);
         Utils.UIModel_window_close(transformCached);
+        buySuccessfulCallback = null;
 
         if (null != closeCallback)
             closeCallback();

@@ -34,8 +34,10 @@ public class UnityHandler : BaseBehaviour {
 			Singleton<GameContext> .Instance.tickets += ticketNum;
 			if (TUSingleton<ShopUI>.singleton) {
 				TUSingleton<ShopUI>.singleton.FreshTicket ();
-				if (TUSingleton<ShopUI>.singleton.buySuccessfulCallback != null)
-					TUSingleton<ShopUI>.singleton.buySuccessfulCallback ();
+				Action bought = TUSingleton<ShopUI>.singleton.buySuccessfulCallback;
+				TUSingleton<ShopUI>.singleton.buySuccessfulCallback = null;
+				if (bought != null)
+					bought ();
 			}
 			Flurry.TicketsPurchased (Flurry.purcharsedStr, Flurry.ticketPrice[purchaseId]);
 			Flurry.TicketsOut ("BuyTickets", ticketNum);

@@ -182,6 +182,11 @@ namespace Carnival.Tests
             Frames(15);
             Assert.Equal(50, Context.tickets);
             Assert.True(!Shown<FailedUI>() && Data.canPlay && gm.dartCount == 3 && Time.timeScale == 1);
+            Click(ui.prop2Btn);
+            UnityHandler.singlton.PurchaseSuccess("2");
+            Click(TUSingleton<ShopUI>.singleton.closeBtn);
+            Frames(15);
+            Assert.True(Context.tickets == 750 && gm.dartCount == 3);
 
             for (int i = 0; i < 3; i++) Throw();
             RunUntil(() => Shown<FailedUI>());

@@ -155,9 +155,14 @@ namespace Carnival.Tests
             Assert.Equal(350, Context.tickets);
 
             gm.pawTickets = gm.usePawTickets = 1;
+            Frames(100); // the last claw's checks are over, so only this drop's check gives back control
             Drop();
             RunUntil(() => Shown<FailedUI>(), 12);
             Assert.Equal(new[] { 0, 0 }, new[] { gm.pawTickets, gm.usePawTickets });
+            Frames(100);
+            Click(TUSingleton<FailedUI>.singleton.restartBtn);
+            RunUntil(() => gm.canCtr && Data.canPlay && !Shown<FailedUI>(), 3);
+            Assert.Equal(new[] { 0, 5 }, new[] { Data.gameLevel, gm.pawTickets });
             AssertNoErrors();
         }
 

@@ -123,6 +123,8 @@ namespace Carnival.Tests
             Drag(ContinuousGesturePhase.Updated, -200, -120);
             Assert.NotEqual(rest, gm.plane_tsf.rotation);
             Assert.InRange(gm.power, 0.5f, 1f);
+            Frames(1);
+            Assert.Equal(gm.power, ui.powerBar.fillAmount);
             Drag(ContinuousGesturePhase.Ended);
             Rigidbody rb = m.rigidbody;
             Assert.True(!rb.isKinematic && rb.useGravity && rb.velocity.z > 0 && rb.velocity.x > 0);

@@ -164,6 +164,12 @@ namespace Carnival.Tests
             Assert.Equal(400, Context.tickets);
             Assert.Equal(1, Context.playcount);
             Assert.Equal("RollerBall", PlayerLoop.LoadedScene);
+            Assert.Equal(255, Context.lockedgame);
+
+            OpenSelect();
+            Pick(GameType.Roller_Ball);
+            Click(ui.startBtn);
+            Assert.Equal(new[] { 380, 2 }, new[] { Context.tickets, Context.playcount });
             AssertNoErrors();
         }
 

@@ -333,6 +333,8 @@ namespace Carnival.Tests
             Assert.Equal(1000, Context.tickets);
             Assert.Equal(" 1000", ui.ticketTsf.GetComponentInChildren<UILabel>().text);
             Assert.Equal(1, retried);
+            UnityHandler.singlton.PurchaseSuccess("0");
+            Assert.Equal(1, retried);
 
             Click(ui.closeBtn);
             Assert.Equal(1, closed);
@@ -419,6 +421,9 @@ namespace Carnival.Tests
             Click(hub.exitNoBtn);
             Assert.False(hub.exitUI.active);
             Assert.Contains("[host] hideExitAds", PlayerLoop.Log);
+            Assert.True(GameBaseData.singleton.canDragCamera);
+            Back();
+            Assert.True(hub.exitUI.active);
             Click(hub.exitYesBtn);
             Assert.True(PlayerLoop.HasQuit);
             AssertNoErrors();
