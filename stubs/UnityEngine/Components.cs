@@ -56,10 +56,11 @@ namespace UnityEngine
 
         public Material sharedMaterial { get { return shared ?? (shared = new Material { name = name }); } set { shared = value; instance = null; } }
 
-        /// <summary>As Unity: the first read makes this renderer its own copy of the shared material.</summary>
+        /// <summary>As Unity: the first read makes this renderer its own copy of the shared material,
+        /// which sharedMaterial answers from then on.</summary>
         public Material material
         {
-            get { return instance ?? (instance = new Material(sharedMaterial)); }
+            get { return instance ?? (instance = shared = new Material(sharedMaterial)); }
             set { instance = value; shared = value; }
         }
     }

@@ -92,6 +92,10 @@ namespace UnityEngine
         /// <summary>Holds the key down during the next frame (Input.GetKeyDown answers it).</summary>
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
+        /// <summary>During the next frame touch 0 has the phase and position, and mouse button 0 is
+        /// pressed (Began), held (Began, Moved, Stationary) or released (Ended) there.</summary>
+        public static void Pointer(TouchPhase phase, Vector2 position) { Input.Point(phase, position); }
+
         internal static void Quit()
         {
             SendToAll("OnApplicationQuit", null);

@@ -52,5 +52,26 @@ namespace Carnival.Tests
             Assert.False(timer);
             AssertNoErrors();
         }
+
+        [Fact]
+        public void InputManagerReadsAPressAMoveAndAReleaseFromTheMouseAndFromATouch()
+        {
+            InputManager input = InputManager.singlton;
+            foreach (InputManagerType type in new[] { InputManagerType.PC, InputManagerType.Android })
+            {
+                PlayerLoop.Pointer(TouchPhase.Began, new Vector2(10, 20));
+                Frames(1);
+                Assert.True(input.GetDown(type, 0) && input.GetMove(type, 0) == (type == InputManagerType.PC));
+                Assert.Equal(new Vector3(10, 20, 0), input.GetPosition());
+                PlayerLoop.Pointer(TouchPhase.Moved, new Vector2(30, 40));
+                Frames(1);
+                Assert.True(input.GetMove(type, 0) && !input.GetDown(type, 0) && !input.GetUp(type, 0));
+                Assert.Equal(new Vector3(30, 40, 0), input.GetPosition());
+                PlayerLoop.Pointer(TouchPhase.Ended, new Vector2(50, 60));
+                Frames(1);
+                Assert.True(input.GetUp(type, 0) && !input.GetMove(type, 0));
+                Assert.Equal(new Vector3(50, 60, 0), input.GetPosition());
+            }
+        }
     }
 }

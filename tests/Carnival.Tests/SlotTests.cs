@@ -19,8 +19,9 @@ namespace Carnival.Tests
             Transform root = Enter(() => TUSingleton<GameSceneManager>.singleton.EnterSlot(), "Slot");
             Add<FlyManager>("FlyManager");
             IllumeBulb bulbs = Add<IllumeBulb>("Bulbs");
+            Material lamp = new Material { color = Color.red };
             for (int i = 1; i <= 3; i++)
-                Add<MeshRenderer>("Light_01a", Node("Light_01", Node(i.ToString(), bulbs.transform).transform).transform);
+                Add<MeshRenderer>("Light_01a", Node("Light_01", Node(i.ToString(), bulbs.transform).transform).transform).sharedMaterial = lamp;
 
             slot = Add<SlotUI>("SlotUI");
             slot.finger = Add<UISprite>("Finger", root).transform;
@@ -91,6 +92,9 @@ namespace Carnival.Tests
             Click(slot.okBtn);
             PlayerLoop.Run(0.5f);
             Assert.False(slot.rewardWin.gameObject.active);
+            PlayerLoop.Run(1.5f); // the chase has gone round and lit bulbs 1 and 2 again; 3 is dimmed
+            Assert.Equal(new[] { Color.white, Color.white, Color.red },
+                new[] { 1, 2, 3 }.Select(i => GameObject.Find("Bulbs/" + i + "/Light_01/Light_01a").renderer.sharedMaterial.color));
             Click(slot.backBtn);
             Frames(40);
             Assert.Equal("MainScene", PlayerLoop.LoadedScene);
