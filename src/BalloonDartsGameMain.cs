@@ -846,8 +846,9 @@ public class BalloonDartsGameMain : MonoBehaviour
     void GetGameResult()
     {
         // The check runs every frame while play is on. Setting canPlay to false at the end makes
-        // the ticket payout happen once per result.
-        if (GameBaseData.singleton.gameTime <= 0 || dartCount <= 0)
+        // the ticket payout happen once per result; it waits for a pending dart, whose creation
+        // turns play back on.
+        if ((GameBaseData.singleton.gameTime <= 0 || dartCount <= 0) && dart)
         {
             // Meeting the target exactly counts as a win.
             if (GameBaseData.singleton.score < GameBaseData.singleton.targetScore)
@@ -885,7 +886,9 @@ public class BalloonDartsGameMain : MonoBehaviour
 
     public void SetBlashDrat()
     {
-        dart.GetComponent<Renderer>().material = TUSingleton<ResourcesManager>.singleton.Load<Material>("Material/BlashDart");
+        // During the half second after a throw there is no dart; CreateDart gives the next one
+        // this material.
+        if (dart) dart.GetComponent<Renderer>().material = TUSingleton<ResourcesManager>.singleton.Load<Material>("Material/BlashDart");
         isShowBurstDart = true;
     }
 

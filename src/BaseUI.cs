@@ -129,7 +129,7 @@ public class BaseUI : BaseBehaviour
 				if (tutorialBgSprite)
 				{
 					// SetUpdate(true) lets the fade keep running while the game is paused.
-					DOTween.ToAlpha(() => tutorialBgSprite.color, c => tutorialBgSprite.color = c, 0.5f, 1.2f * Time.timeScale).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
+					DOTween.ToAlpha(() => tutorialBgSprite.color, c => tutorialBgSprite.color = c, 0.5f, 1.2f * Time.timeScale).SetLoops(-1, LoopType.Yoyo).SetUpdate(true).SetTarget(tutorialBgSprite);
 				}
 			});
 		}

@@ -170,9 +170,10 @@ public class BasketballFrameOrbit : TUSingleton<BasketballFrameOrbit> {
             posList.Reverse();
         }
         // Moves up by r in a fifth of the loop time to reach the circle's first point before the
-        // loop starts.
+        // loop starts. The points are copied now, as a later call refills the shared list.
+        Vector3[] path = posList.ToArray();
         t.DOLocalMoveY(t.localPosition.y + r,time/5).OnComplete(()=> {
-            t.DOLocalPath(posList.ToArray(), time).SetEase(Ease.Linear).SetLoops(-1);
+            t.DOLocalPath(path, time).SetEase(Ease.Linear).SetLoops(-1);
 
         });
         

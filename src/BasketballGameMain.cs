@@ -29,6 +29,7 @@ public class BasketballGameMain : BaseBehaviour
 	private Vector3 cam_init_pos;
 	private Vector3 cam_init_angle;
 	private Vector3 frame_init_pos;
+	private Vector3 frame_score_init_pos;
 	private Texture2D ball_tex_normal;
 	private Texture2D ball_tex_bouquet;
 	private Vector3 frameInitPos;
@@ -72,6 +73,7 @@ public class BasketballGameMain : BaseBehaviour
 		cam_init_pos = Camera.main.transform.position;
 		cam_init_angle = Camera.main.transform.rotation.eulerAngles;
 		frame_init_pos = frame_tsf.localPosition;
+		frame_score_init_pos = frame_tsf.FindChild("Ball_Backboard_b/Count8").localPosition;
 		frameInitPos = frame_board_tsf.position;
 		velocityMax = FingerGestures.GetAdjustedPixelDistance( (GameBaseData.singleton.resolution.magnitude * 0.25f));
 	}
@@ -404,6 +406,7 @@ public class BasketballGameMain : BaseBehaviour
 	/// </summary>
 	void SetFrameScore(Transform frameScore, int num)
 	{
+		frameScore.localPosition = frame_score_init_pos;
 		for(int i = 0; i < frameScore.childCount; i++)
 		{
 			frameScore.GetChild(i).gameObject.SetActiveRecursively(true);
@@ -415,7 +418,7 @@ public class BasketballGameMain : BaseBehaviour
 			frameScore.FindChild("Count_04").gameObject.SetActiveRecursively(false);
 			break;
 		case 1:
-			// The "1" shift builds up on localPosition each time this is called with 1.
+			// The "1" sits left of where the other digits sit.
 			frameScore.localPosition += Vector3.left * 0.67f;
 			frameScore.FindChild("Count_01").gameObject.SetActiveRecursively(false);
 			frameScore.FindChild("Count_04").gameObject.SetActiveRecursively(false);

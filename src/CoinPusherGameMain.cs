@@ -281,11 +281,10 @@ public class CoinPusherGameMain : MonoBehaviour
 	/// <param name="time">Time.</param>
 	public IEnumerator WallUp(float time)
 	{
-		// Rises 4.4 from the starting position, but the fall goes to 4.4 below it, so the wall
-		// ends 4.4 under wallInitPos rather than back at it.
+		// Rises 4.4 from the starting position, then falls back to it.
 		wall.DOLocalMoveY(wallInitPos.y + 4.4f, 1f);
 		yield return new WaitForSeconds(time);
-		wall.DOLocalMoveY(wallInitPos.y - 4.4f, 1f);
+		wall.DOLocalMoveY(wallInitPos.y, 1f);
 	}
 	
 	/// <summary>
@@ -629,8 +628,8 @@ public class CoinPusherGameMain : MonoBehaviour
 			int count = GameContext.Instance.cp_usercoin;
 			if(count >= initCoinNum - 20)
 			{
-				// UserCoinNum adds to the current count, so passing count doubles it, e.g. 45
-				// becomes 90.
+				// userCoinCount is still 0 here (InitGame loads it on Play), so UserCoinNum sets
+				// the count: 45 stays 45.
 				UserCoinNum(count);
 				GameCoinPusherUI.singleton.ShowOfflineDialog(0, false);
 			}
@@ -645,8 +644,8 @@ public class CoinPusherGameMain : MonoBehaviour
 				}
 				else
 				{
-					// Adds count plus the owed coins, so the total becomes twice the count plus
-					// the gap, e.g. 10 coins and 5 owed gives 25.
+					// Sets count plus the owed coins onto the 0 of userCoinCount, e.g. 10 coins
+					// and 5 owed gives 15.
 					UserCoinNum(count + (int)secondsgap);
 				}
 				GameCoinPusherUI.singleton.ShowOfflineDialog((int)secondsgap, true);

@@ -469,9 +469,8 @@ public class DollCatcherGameMain : BaseBehaviour
         int count = data.Length;
         if (Utils.IsLowerProfilerNormal())
         {
-            // Low-end devices spawn exactly 15 toys, whatever the data length. If the data holds
-            // fewer than 15 entries, data[i] goes out of range.
-            count = 15;
+            // Low-end devices spawn at most 15 toys.
+            count = Mathf.Min(count, 15);
         }
 
         for (int i = 0; i < count; ++i)

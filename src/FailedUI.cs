@@ -203,11 +203,9 @@ public class FailedUI : TUSingleton<FailedUI>
 		}
 		else
 		{
-			// After buying tickets the screen closes and the continue is retried, which now passes
+			// After buying tickets the continue is retried; it closes the screen once it passes
 			// the ticket check.
-			TUSingleton<ShopUI>.singleton.buySuccessfulCallback = ()=>{
-				Close(PlayOnBtnCB);
-			};
+			TUSingleton<ShopUI>.singleton.buySuccessfulCallback = PlayOnBtnCB;
 			TUSingleton<ShopUI>.singleton.closeCallback = ()=>{
 				DoodlePlatform.ShowFeatureview();
 			};

@@ -93,7 +93,7 @@ public class Flurry {
 
 	//游戏状态：
 	public static void GameLevel (GameState state){
-		if (state == GameState.GAME_PASS) {
+		if (state == GameState.GAME_PLAY_ON) {
 			Singleton<FlurryLogger>.Instance.Stage_Relive (gameStr [GameBaseData.singleton.curGame], GameBaseData.singleton.gameLevel);
 		} else if (state == GameState.GAME_RESTART) {
 			Singleton<FlurryLogger>.Instance.Stage_Replay (gameStr [GameBaseData.singleton.curGame], GameBaseData.singleton.gameLevel);

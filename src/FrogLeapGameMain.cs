@@ -300,7 +300,7 @@ public class FrogLeapGameMain : MonoBehaviour
 		// The landing point is raised by tan(20°)*offset, then lowered by the projectile's height
 		// above the water.
 		targetPos.y = startPos.y + Mathf.Tan (arc) * offset - (startPos.y - water.position.y);
-		targetPos.x = startPos.x + Mathf.Acos(arc) * offset * Mathf.Tan (angle);
+		targetPos.x = startPos.x + Mathf.Cos(arc) * offset * Mathf.Tan (angle);
 		target_tsf.position = targetPos;
 		
 		speed.x = (targetPos.x - startPos.x) / t;

@@ -241,8 +241,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager>
 
             for (int i = 0; i < ps.Length; ++i)
             {
-                // Setting loop on a pooled system persists, so a later non-loop play of the same
-                // instance keeps looping.
+                // Loop persists on a pooled system, so a non-loop play sets it back.
                 ps[i].loop = true;
                 ps[i].Play();
             }
@@ -256,6 +255,7 @@ public class GameEffectManager : TUSingleton<GameEffectManager>
 
             for (int i = 0; i < ps.Length; ++i)
             {
+                ps[i].loop = false;
                 ps[i].Play();
             }
         }

@@ -225,11 +225,11 @@ public class GameGoingNutsUI : GameBaseUI
 			GameBaseData.singleton.isShowFailed = false;
 		}
 		
-		// ShowFruit returns at once while another entry is animating, so calling it every frame
-		// for each entry is cheap.
+		// ShowFruit returns at once while another entry is animating, so each pass tries the
+		// oldest entry; an empty entry is dropped at once and the next one then starts.
 		for(int i = 0;i < curFruitQueue.Count;i ++)
 		{
-			ShowFruit(curFruitQueue[i]);
+			ShowFruit(curFruitQueue[0]);
 		}
 	}
 	
@@ -293,7 +293,7 @@ public class GameGoingNutsUI : GameBaseUI
 		{
 			isShowCurFruit = false;
 
-			Sequence fruitSeq = DOTween.Sequence ();
+			Sequence fruitSeq = DOTween.Sequence ().SetUpdate(true);
 
 			for (int i = 0;i < curFruit.childCount;i ++) 
 			{
@@ -398,12 +398,12 @@ public class GameGoingNutsUI : GameBaseUI
 			return warn.alpha;
 		}, delegate(float value) {
 			warn.alpha = value;
-		}, 1, 0.5f).SetLoops(2,LoopType.Yoyo).SetUpdate(true).OnComplete(delegate() {
+		}, 1, 0.5f).SetLoops(2,LoopType.Yoyo).SetUpdate(true).SetTarget(warn).OnComplete(delegate() {
 			DOTween.To(delegate() {
 				return warn.alpha;
 			}, delegate(float value) {
 				warn.alpha = value;
-			}, 0, 0.5f);
+			}, 0, 0.5f).SetTarget(warn);
 		});
 	}
 

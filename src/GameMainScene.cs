@@ -105,9 +105,9 @@ public class GameMainScene : BaseUI
             {
                 if (isExitWinShow) //close exit win
                 {
-                    // When no small fullscreen ad is ready, the title and bottom were slid apart
-                    // on opening, so they slide back here.
-                    if (DoodlePlatform.IsFullScreenSmallIsReady() == false)
+                    // Without a network the title and bottom were slid apart on opening, so they
+                    // slide back here.
+                    if (DoodlePlatform.IsNetworkOk() == false)
                     {
                         ExitNoNetAnimation(false);
                     }
@@ -319,6 +319,10 @@ public class GameMainScene : BaseUI
 		EventDelegate.Set(exitNoBtn.onClick, delegate()
 		{
 			exitUI.SetActiveRecursively(false);
+			if (DoodlePlatform.IsNetworkOk() == false)
+			{
+				ExitNoNetAnimation(false);
+			}
 			GameBaseData.singleton.canDragCamera = true;
 			isExitWinShow = false;
 			DoodlePlatform.HideExitAds();

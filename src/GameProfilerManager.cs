@@ -25,8 +25,8 @@ public class GameProfilerManager : BaseBehaviour
         Object[] objs = ResourcesManager.singleton.LoadAll(path);
         for(int i = 0;i<objs.Length;i++)
         {
-            // Assets in the folder that are not materials are added as null.
-            lt.Add(objs[i] as Material);
+            // Assets in the folder that are not materials are left out.
+            if (objs[i] is Material) lt.Add(objs[i] as Material);
         }
     }
 

@@ -286,7 +286,7 @@ public class GameRollerballUI : GameBaseUI
 			cumulativeSpecialHoleEffect.transform.DORotate(Vector3.forward * 360, time, RotateMode.FastBeyond360).SetUpdate(true);
 			// This scale tween has no SetUpdate(true), so it follows the game's time scale while
 			// the rotation does not.
-			cumulativeSpecialHoleEffect.transform.DOScale(Vector3.one, time).OnComplete(delegate() 
+			cumulativeSpecialHoleTweener = cumulativeSpecialHoleEffect.transform.DOScale(Vector3.one, time).OnComplete(delegate() 
 			{
 				rewardTicket.transform.DOScale(1.1f, 0.25f).SetLoops(4, LoopType.Yoyo).SetUpdate(true).OnComplete(delegate() 
 				{

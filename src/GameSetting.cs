@@ -50,6 +50,8 @@ public class GameSetting : BaseBehaviour
         if(isOpen)
         {
             popList.SetActiveRecursively(true);
+			// A close still running would otherwise hide the list when it ends.
+			popList.transform.DOKill();
 			popList.transform.DOScaleX(1 , 0.1f).SetEase(Ease.InOutQuad);
             setIconBg.spriteName = "Background_red";
         }

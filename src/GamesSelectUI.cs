@@ -504,8 +504,9 @@ public class GamesSelectUI : BaseUI
         Transform label = startBtn.transform.Find("Label");
         Transform unit = startBtn.transform.FindChild("Ticket");
 
-        // States 0 and 2 show only the ticket group; state 1 also shows the label and writes the
-        // per-play cost, or "Free" when unit_ticket is 0.
+        // States 0 and 2 show only the ticket group, with the entry cost; state 1 also shows the
+        // label and writes the per-play cost, or "Free" when unit_ticket is 0.
+        unit.FindChild("Num").GetComponent<UILabel>().text = "X" + curGameInfo.ticket;
         if (curGameInfo.unlockTimeState == 0)
         {
             label.gameObject.SetActiveRecursively(false);

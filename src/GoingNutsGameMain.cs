@@ -127,6 +127,7 @@ public class GoingNutsGameMain : BaseBehaviour
 		{
 			if(gesture.Phase == ContinuousGesturePhase.Updated)
 			{
+				moveOffset = 0;
 				if (gesture.TotalMove.x > 0)
 				{
 					// Drag distance is clamped to 30%..70% of screen width, so rotation per frame

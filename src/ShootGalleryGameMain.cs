@@ -604,7 +604,8 @@ public class ShootGalleryGameMain :BaseBehaviour {
 
 		yield return new WaitForSeconds (5);
 
-		DestroyTarget (target);
+		if (target.gameObject.active)
+			DestroyTarget (target);
 	}
 
 	void DestroyBottle(GameObject bottle){

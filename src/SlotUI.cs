@@ -274,9 +274,10 @@ public class SlotUI : BaseUI
             UpdateFingerTap(Utils.GetScreenPos(slotBtn.transform.position));
             gameUI.SetActiveRecursively(false);
         }
-        // The button's rest scale is stored here; SlotDown scales to 0.9 of it and SlotUp returns
-        // to it.
+        // The button's rest scale and place are stored here; SlotDown scales to 0.9 of it and
+        // lowers it, and SlotUp returns to them.
         slotBtnInitScale = slotBtn.localScale;
+        slotBtnInitPos = slotBtn.localPosition;
     }
 
     void ArrowAnimation(int isLeft)
@@ -311,17 +312,18 @@ public class SlotUI : BaseUI
         });
     }
     Vector3 slotBtnInitScale;
+    Vector3 slotBtnInitPos;
     void SlotDown()
     {
         isDown = true;
         slotBtn.transform.DOScale(slotBtnInitScale * 0.9f, 0.2f);
-        slotBtn.DOLocalMove(slotBtn.localPosition - 0.1f * Vector3.up, 0.2f);
+        slotBtn.DOLocalMove(slotBtnInitPos - 0.1f * Vector3.up, 0.2f);
     }
     void SlotUp()
     {
         UnityTUSingleton<SoundController>.singleton.Play(SoundType.fx_use_tickets);
         slotBtn.transform.DOScale(slotBtnInitScale, 0.2f);
-        slotBtn.DOLocalMove(slotBtn.localPosition + 0.1f * Vector3.up, 0.2f);
+        slotBtn.DOLocalMove(slotBtnInitPos, 0.2f);
     }
 
     void DoSlotAnimation()

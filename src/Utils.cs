@@ -658,9 +658,8 @@ public class Utils {
     /// </summary>
     /// <returns>The flag value.</returns>
     public static int SetFlagValue(int value, int index) {
-        // Uses addition, not OR, so setting an already-set bit carries into higher bits. The index
-        // is masked to 0..31.
-        return value = value + (1 << (index & 31));
+        // Setting an already-set bit changes nothing. The index is masked to 0..31.
+        return value = value | (1 << (index & 31));
     }
 
     /// <summary>

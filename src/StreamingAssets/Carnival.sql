@@ -119,7 +119,7 @@ INSERT INTO "DartBalloon" VALUES
 -- BasketballMachine
 INSERT INTO "BasketballMachine" VALUES
 (1, 30, 1, '2', '0_0_0', 0, 1, 20, 10),
-(2, 30, 2, '2_3', '-1_0_0,1_0_0', 1, 1.5, 30, 15);
+(2, 30, 2, '1_3', '-1_0_0,1_0_0', 3, 1.5, 30, 15);
 
 
 -- CoinPusher (CoinPusherSave ships empty)
@@ -149,7 +149,8 @@ INSERT INTO "CoinPusher" VALUES
 -- ToyMachine
 INSERT INTO "ToyMachine" VALUES
 (1, 5, '0_1_2_3_0_1_2_3_0_1_2_3_4_5_6', 20, '0,2'),
-(2, 6, '4_5_6_7_4_5_6_7_0_1_2_3_4_5_6', 30, '8,3');
+(2, 6, '4_5_6_7_4_5_6_7_0_1_2_3_4_5_6', 30, '8,3'),
+(3, 6, '0_1_2_3_4_5_6_7_0_1', 40, '1,2');
 
 
 -- FrogLeap

@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     public abstract class Tween
     {
-        internal object target;              // a shortcut's target; null for DOTween.To
+        internal object target;              // a shortcut's target, or SetTarget's; else null
         internal bool active = true;         // false once killed or done
         internal bool playing = true;
         internal bool complete;

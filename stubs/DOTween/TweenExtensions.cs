@@ -91,6 +91,13 @@ namespace DG.Tweening
             return SetLoops(t, loops);
         }
 
+        // Tags the tween with a target, so that DOKill or DOTween.Kill on that target reaches it.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t.target = target;
+            return t;
+        }
+
         // true: unscaled time (Time.unscaledDeltaTime) instead of Time.deltaTime.
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {

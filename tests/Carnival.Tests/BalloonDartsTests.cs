@@ -123,6 +123,22 @@ namespace Carnival.Tests
             AssertNoErrors();
         }
 
+        [Fact]
+        public void TimeRunningOutWhileTheNextDartWaitsEndsThePlayOnceSoQuitLeavesAndABurstDartCanBeChosenMeanwhile()
+        {
+            StartGame();
+            Drag(gm.gameObject, ContinuousGesturePhase.Started);
+            Drag(gm.gameObject, ContinuousGesturePhase.Ended);
+            Data.gameTime = 0;
+            Click(ui.prop2Btn);
+            Assert.True(gm.isShowBurstDart);
+            RunUntil(() => Shown<FailedUI>());
+            Frames(100);
+            Click(TUSingleton<FailedUI>.singleton.quitBtn);
+            RunUntil(() => PlayerLoop.LoadedScene == "SelectGame");
+            AssertNoErrors();
+        }
+
         /// <summary>Five reds (15 points) then five misses; the success dialog shows the best
         /// score and the tickets won, and the rate prompt when expected; Next starts the next level.</summary>
         void WinLevel(int best, int won, bool rate)
@@ -176,6 +192,9 @@ namespace Carnival.Tests
             Click(fail.playOnBtn);
             Frames(15);
             Assert.True(Shown<ShopUI>() && Shown<FailedUI>());
+            UnityHandler.singlton.PurchaseSuccess("0"); // too few for the play-on
+            Frames(15);
+            Assert.True(Shown<ShopUI>() && Shown<FailedUI>() && Context.tickets == 270);
             Click(TUSingleton<ShopUI>.singleton.closeBtn);
             Context.tickets = 450;
             Click(fail.playOnBtn);

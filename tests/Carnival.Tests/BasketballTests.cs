@@ -122,11 +122,16 @@ namespace Carnival.Tests
             Click(win.nextLevelBtn);
             Frames(50);
             Assert.Equal(new[] { 1, 22 }, new[] { Data.gameLevel, Data.targetScore });
-            Assert.Equal(new[] { 2, 3 }, HoopScores());
+            Assert.Equal(new[] { 1, 3 }, HoopScores());
+            Transform digit = gm.frame_tsf.Find("Ball_Backboard_b/Count8");
+            Assert.Equal(-0.67f, digit.localPosition.x, 3);
+            Frames(400); // both hoops circle round their own places
+            Assert.InRange(Vector3.Distance(gm.frame_tsf.localPosition, new Vector3(-1, 3, 8)), 1.9f, 2.01f);
             Click(win.nextLevelBtn);
             Frames(50);
             Assert.Equal(new[] { 0, 17 }, new[] { Data.gameLevel, Data.targetScore });
             Assert.Equal(new[] { 2 }, HoopScores());
+            Assert.Equal(0f, digit.localPosition.x, 3);
             Assert.Equal(30f, Data.gameTime);
 
             RunUntil(() => Shown<FailedUI>(), 32);

@@ -218,7 +218,7 @@ namespace Carnival.Tests
             PlayerLoop.Run(8.5f);
             Assert.Equal(down + 4.4f, gm.wall.localPosition.y, 3);
             PlayerLoop.Run(2);
-            Assert.True(gm.wall.localPosition.y < down);
+            Assert.Equal(down, gm.wall.localPosition.y, 3);
 
             Context.cp_wall = 0;
             Click(ui.prop2Btn);

@@ -11,7 +11,7 @@ namespace Carnival.Tests
         GameObject chute, paw;
 
         /// <summary>The DollCatcher scene and its prefabs; the start button starts the level.</summary>
-        void StartGame(int level = 0)
+        void StartGame(int level = 0, int toys = 15)
         {
             EnterGame(GameType.Doll_Catcher, () => GameSceneManager.singleton.EnterToyMachineGame());
             int toyLayer = LayerMask.NameToLayer("Toy");
@@ -65,7 +65,7 @@ namespace Carnival.Tests
             Data.gameLevel = level;
             Random.seed = 0;
             Click(ui.startPlayBtn);
-            RunUntil(() => gm.canCtr && Toys.Length == 15, 3);
+            RunUntil(() => gm.canCtr && Toys.Length == toys, 3);
             Frames(2);
         }
 
@@ -163,6 +163,14 @@ namespace Carnival.Tests
             Click(TUSingleton<FailedUI>.singleton.restartBtn);
             RunUntil(() => gm.canCtr && Data.canPlay && !Shown<FailedUI>(), 3);
             Assert.Equal(new[] { 0, 5 }, new[] { Data.gameLevel, gm.pawTickets });
+            AssertNoErrors();
+        }
+
+        [Fact]
+        public void ALowEndDeviceLaysOutEveryToyOfALevelWithFewerThanFifteen()
+        {
+            Screen.SetResolution(480, 800, true);
+            StartGame(2, 10);
             AssertNoErrors();
         }
 

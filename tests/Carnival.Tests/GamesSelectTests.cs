@@ -151,7 +151,9 @@ namespace Carnival.Tests
             Context.slot_tutorial = true;
             Context.lockedgame = 127;
             OpenSelect();
+            Pick(GameType.Basketball);
             Pick(GameType.Roller_Ball);
+            Assert.Equal("X600", ui.startBtn.transform.Find("Ticket/Num").GetComponent<UILabel>().text);
             Click(ui.startBtn);
             Frames(40);
             Assert.True(ShopOpen);

@@ -406,6 +406,11 @@ namespace Carnival.Tests
             Assert.False(hub.exitUI.active);
             Assert.True(GameBaseData.singleton.canDragCamera);
             Assert.Equal(0f, hub.exitTitle.localPosition.y, 3);
+            Back();
+            Frames(30);
+            Click(hub.exitNoBtn);
+            Frames(30);
+            Assert.Equal(0f, hub.exitTitle.localPosition.y, 3);
 
             PlayerLoop.NetworkOk = true;
             Back();
@@ -413,6 +418,10 @@ namespace Carnival.Tests
             Assert.Contains("[host] showExitAds", PlayerLoop.Log);
             UnityHandler.singlton.Handle("onFullScreenClosed");
             Assert.False(hub.exitUI.active);
+            Back();
+            Back();
+            Frames(30);
+            Assert.Equal(0f, hub.exitTitle.localPosition.y, 3);
 
             Back();
             Assert.True(hub.exitUI.active);

@@ -25,6 +25,12 @@ namespace Carnival.Tests
             Screen.SetResolution(240, 320, true);
             Object.Instantiate(prefab);
             Assert.Equal(new[] { "Mobile/Diffuse", "Mobile/Diffuse" }, profiler.matList.Select(m => m.shader.name));
+            PlayerLoop.RegisterAsset("Materials/RGB/Water", profiler.matList[0]);
+            Prefab("Materials/RGB/Readme");
+            Add<ResourcesManager>("Resources");
+            prefab.SendMessage("ReadMaterials"); // the editor's Read Material
+            Object.Instantiate(prefab);
+            Assert.Equal(new[] { "Water" }, profiler.matList.Select(m => m.name));
             AssertNoErrors();
         }
 
