@@ -3,7 +3,6 @@
 /// </summary>
 public enum GameState
 {
-	GAME_PASS,
 	GAME_RESTART,
 	GAME_FAILED,
 	GAME_PLAY_ON

@@ -604,8 +604,9 @@ public class ShootGalleryGameMain :BaseBehaviour {
 
 		yield return new WaitForSeconds (5);
 
-		if (target.gameObject.active)
+		if (target.gameObject.active) {
 			DestroyTarget (target);
+		}
 	}
 
 	void DestroyBottle(GameObject bottle){
