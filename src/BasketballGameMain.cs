@@ -522,6 +522,9 @@ public class BasketballGameMain : BaseBehaviour
 	
 	public void FireLastBall()
 	{
+		// A restart during the banner has begun a new level, whose InitGame cleared the result.
+		if(!hasGetResult)
+			return;
 		UnityTUSingleton<SoundController>.singleton.Play(SoundType.fx_BM_appear);
 		
 		// Affects only balls created from now on. The current waiting ball keeps its flag.

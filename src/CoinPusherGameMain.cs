@@ -47,6 +47,7 @@ public class CoinPusherGameMain : MonoBehaviour
 	
 	private bool isPusherPush = false; 			//推手推动
 	private bool isLevelUp = false; 			//正在升级
+	private bool isPlayed = false;				//the table has been laid out by Play
 	private float fingerTime;					//显示手指的时间
 	private bool canFingerShow = false; 		//可以显示手指投币
 	private bool canTap = true;					//可以点击投币
@@ -199,6 +200,9 @@ public class CoinPusherGameMain : MonoBehaviour
 	/// </summary>
 	public void SaveScene()
 	{
+		// Before Play the table is empty (the offline dialog is still up), so the saved coins stay.
+		if(!isPlayed)
+			return;
 		FreshSceneData();
 		// The stored table is wiped first so coins that left the table since the last save do not
 		// come back.
@@ -214,6 +218,7 @@ public class CoinPusherGameMain : MonoBehaviour
 	/// </summary>
 	public void Play()
 	{
+		isPlayed = true;
 		if(cpSceneInfo.Count > 0)
 		{
 			ParseSceneData();

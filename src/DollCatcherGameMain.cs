@@ -306,6 +306,7 @@ public class DollCatcherGameMain : BaseBehaviour
         hasShowFinger = false;
 
         isDown = false;
+        canCtr = false;
         getResult = false;
         isPawed = false;
         moveTime = 0;

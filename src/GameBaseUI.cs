@@ -141,12 +141,15 @@ public class GameBaseUI : BaseUI {
 			if(paths[i].Equals("PauseUI")) {
 				pauseUI = ui;
 				TUSingleton<PauseUI>.singleton.SetButton();
+				// A pooled dialog keeps the last game's callbacks; func sets this game's own.
+				TUSingleton<PauseUI>.singleton.quitBtnCallback = null;
 			}else if(paths[i].Equals("SuccessfulUI")) {
 				successfulUI = ui;
 				TUSingleton<SuccessfulUI>.singleton.SetButton();
 			}else if(paths[i].Equals("FailedUI")) {
 				failedUI = ui;
 				TUSingleton<FailedUI>.singleton.SetButton();
+				TUSingleton<FailedUI>.singleton.restartCallback = null;
 			}else if(paths[i].Equals("ShopUI")) {
 				shopUI = ui;
 			}else if(paths[i].Equals("RateUI")) {

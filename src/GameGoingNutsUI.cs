@@ -361,9 +361,10 @@ public class GameGoingNutsUI : GameBaseUI
 	{
 		CurFruitUIInfo info = new CurFruitUIInfo ();
 		info.type = type;
-		// The row holds icons 0 to 4; an endNum of 0 or 1 both become index 0.
-		info.startNum = Mathf.Clamp (startNum, 0, 4);
+		// The row holds icons 0 to 4; an endNum of 0 or 1 both become index 0. startNum stays at
+		// most endNum (a papaya forcing the set to three passes 3, 3), so the last icon pulses.
 		info.endNum = Mathf.Clamp (endNum - 1, 0, 4);
+		info.startNum = Mathf.Clamp (startNum, 0, info.endNum);
 		curFruitQueue.Add (info);
 	}
 	

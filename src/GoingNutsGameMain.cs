@@ -193,6 +193,7 @@ public class GoingNutsGameMain : BaseBehaviour
 		GameBaseData.singleton.rewardTicket = goingNutCfgInfo.ticket;
 
 		isPause = false;
+		GameBaseData.singleton.isShowfrozenTime = false;
 		curBlood = goingNutCfgInfo.levelHeart;
 
 		curFruit.m_num = 0;

@@ -194,9 +194,9 @@ public class Utils {
     /// </summary>
     /// <returns>The time D.</returns>
     public static string CoverTimeHHMMSS(int delayHours, TimeSpan t) {
-        // Total hours include whole days and are clamped to 1..delayHours. For example, 1 day 2 h
+        // Total hours include whole days and are clamped to 0..delayHours. For example, 1 day 2 h
         // with delayHours 48 gives "26:mm:ss".
-        int hours = Mathf.Clamp(t.Hours + t.Days * 24, 1, delayHours);
+        int hours = Mathf.Clamp(t.Hours + t.Days * 24, 0, delayHours);
         return CoverTime(hours) + ":" + CoverTime(t.Minutes) + ":" + CoverTime(t.Seconds);
     }
 

@@ -137,6 +137,16 @@ namespace Carnival.Tests
             RunUntil(() => Shown<FailedUI>(), 32);
             Assert.False(Data.canPlay);
             Assert.Equal(300, Context.tickets);
+
+            Click(TUSingleton<FailedUI>.singleton.restartBtn);
+            Frames(50);
+            Data.score = Data.targetScore;
+            RunUntil(() => gm.hasGetResult, 32);
+            Click(ui.pauseBtn); // during the last-ball banner of the won level
+            Frames(15);
+            Click(TUSingleton<PauseUI>.singleton.restartBtn);
+            Frames(200);
+            Assert.False(gm.isLastBall || Waiting.GetComponent<BasketballAttribute>().isBounusBall);
             AssertNoErrors();
         }
     }

@@ -247,6 +247,9 @@ namespace Carnival.Tests
 
             NewProcess();
             StartGame();
+            Application.Quit(); // closed on the offline dialog, before the table is laid out
+            NewProcess();
+            StartGame();
             Assert.True(ui.offlineDialog.active);
             Click(ui.continueBtn);
             Frames(2);

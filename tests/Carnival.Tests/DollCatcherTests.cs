@@ -163,6 +163,12 @@ namespace Carnival.Tests
             Click(TUSingleton<FailedUI>.singleton.restartBtn);
             RunUntil(() => gm.canCtr && Data.canPlay && !Shown<FailedUI>(), 3);
             Assert.Equal(new[] { 0, 5 }, new[] { Data.gameLevel, gm.pawTickets });
+            Click(ui.pauseBtn);
+            Frames(15);
+            Click(TUSingleton<PauseUI>.singleton.restartBtn);
+            Drop(); // while the claw goes back to its start, before control returns
+            Assert.Equal(new[] { 5, 5 }, new[] { gm.pawTickets, gm.usePawTickets });
+            RunUntil(() => gm.canCtr, 3);
             AssertNoErrors();
         }
 

@@ -132,8 +132,13 @@ namespace Carnival.Tests
             Assert.Contains(gm.curFruit.m_type, gm.nowLevelNuts);
             Assert.Equal(1, gm.curFruit.m_num);
             GoingNutsNutAttribute papaya = Nut(NutType.papaya);
+            string set = gm.curFruit.m_type.ToString();
+            // With none of its type falling, the papaya forces the set to three.
+            foreach (GoingNutsNutAttribute n in Falling.Where(n => n.type == gm.curFruit.m_type)) PoolManager.singleton.DestroyEx(n.gameObject);
             int falling = gm.ClearFruit(gm.curFruit.m_type);
             Assert.Equal(falling < 2 ? 100 : 100 + (falling - 2) * 50, Catch(papaya));
+            Frames(60); // the set forced to three pulses and its row clears
+            Assert.DoesNotContain(ui.curFruit.GetComponentsInChildren<UISprite>(), s => s.spriteName == set);
 
             Click(ui.prop2Btn);
             Assert.Equal(2, Context.frozentime);
@@ -159,6 +164,15 @@ namespace Carnival.Tests
             for (int i = 0; i < 3; i++) Catch(NutType.bomb);
             Frames(5);
             Assert.True(Shown<FailedUI>() && Data.gameTime > 0);
+
+            Click(TUSingleton<FailedUI>.singleton.restartBtn);
+            Frames(30);
+            Click(ui.prop2Btn);
+            Click(ui.pauseBtn);
+            Frames(15);
+            Click(TUSingleton<PauseUI>.singleton.restartBtn);
+            Frames(120); // the freeze used in the round left behind does not hold the new round's clock
+            Assert.True(Data.gameTime < Data.gameTimeMax - 1);
             AssertNoErrors();
         }
 

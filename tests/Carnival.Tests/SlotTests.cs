@@ -150,6 +150,9 @@ namespace Carnival.Tests
             Assert.False(FreeShown);
             Assert.True(slot.nextFreeTimeLabel.enabled);
             Assert.StartsWith("Next Free Time 05:59:", slot.nextFreeTimeLabel.text);
+            Context.slot = HoursAhead(0.5).ToString();
+            OpenSlot();
+            Assert.StartsWith("Next Free Time 00:29:", slot.nextFreeTimeLabel.text);
             AssertNoErrors();
         }
     }
