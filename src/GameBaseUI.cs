@@ -576,7 +576,9 @@ public class GameBaseUI : BaseUI {
 		TweenAlpha ta= frozenEffect.FindChild("Main").GetComponent<TweenAlpha>();
 		TweenAlpha tip = frozenEffect.FindChild ("Tip").GetComponent<TweenAlpha> ();
 
-		StartCoroutine(DelayFrozenTime(time));
+		// Started by name so a freeze still pending from a restarted round cannot end this one.
+		StopCoroutine("DelayFrozenTime");
+		StartCoroutine("DelayFrozenTime", time);
 		frozenEffect.gameObject.SetActiveRecursively (true);
 		ShowTweenEffect(ta, time);
 		ShowTweenEffect(tip, 2);

@@ -44,15 +44,15 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.Start(this, routine, null); }
 
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, 0);
+            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1);
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
                 return null;
             }
-            return PlayerLoop.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return PlayerLoop.Start(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
         }
 
         public void StopCoroutine(string methodName)

@@ -147,6 +147,16 @@ namespace Carnival.Tests
             Click(TUSingleton<PauseUI>.singleton.restartBtn);
             Frames(200);
             Assert.False(gm.isLastBall || Waiting.GetComponent<BasketballAttribute>().isBounusBall);
+
+            Click(ui.prop2Btn); // a freeze left by a restart does not end the next one
+            Frames(250);
+            Click(ui.pauseBtn);
+            Frames(15);
+            Click(TUSingleton<PauseUI>.singleton.restartBtn);
+            Frames(100);
+            Click(ui.prop2Btn);
+            Frames(200);
+            Assert.True(Data.isShowfrozenTime);
             AssertNoErrors();
         }
     }
