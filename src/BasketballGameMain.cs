@@ -308,6 +308,7 @@ public class BasketballGameMain : BaseBehaviour
 		
 		BasketballAttribute attr = Utils.AddComponentEx(ball.gameObject, "BasketballAttribute") as BasketballAttribute;
 		attr.isPlaying = false;
+		attr.isFloor = false;
 		attr.isBounusBall = isLastBall;
 		attr.isHasShowSceessfulWin = false;
 		Material mat;

@@ -322,12 +322,16 @@ public class GameGoingNutsUI : GameBaseUI
 								isShowCurFruit = true;
 								
 								// A completed set of three (endNum index 2) flies stars to the
-								// score and queues an empty entry, which clears the row.
+								// score and queues an empty entry, which clears the row, unless
+								// a fruit caught since is queued and redraws the row itself.
 								if(info.endNum >= 2)
 								{
 									TUSingleton<StarFlyManager>.singleton.Fly(5, icon.transform.position, scoreLabel.transform.position, "Win_star");
 									
-									ShowFruitAdd();
+									if(curFruitQueue.Count == 0)
+									{
+										ShowFruitAdd();
+									}
 								}
 							}));
 						}

@@ -166,6 +166,11 @@ public class SlotUI : BaseUI
                 // The slot value holds the next free time in milliseconds. A bad value throws and
                 // the label keeps its old text.
                 nextFreeTimeLabel.text = "Next Free Time " + Utils.CoverTimeHHMMSS(6, Utils.MillsToDateTime(timeSlot).Subtract(DateTime.UtcNow));
+                // A countdown that runs out between spins makes the next spin free at once.
+                if (!canSlot && isSlotAnimaitonOver && Utils.MillsToDateTime(timeSlot) <= DateTime.UtcNow)
+                {
+                    CheckFreeSlot();
+                }
             }catch(Exception e)
             {
                 Debug.Log("Slot DateTime " + e);
@@ -182,9 +187,9 @@ public class SlotUI : BaseUI
     void OnFingerDown(FingerDownEvent e)
     {
         // Touches that land on NGUI widgets are ignored so the 3D button does not react under the
-        // UI.
+        // UI, and the button takes no press while the wheel turns.
         if (UICamera.hoveredObject) return;
-        if (e.Selection == slotBtn.gameObject)
+        if (e.Selection == slotBtn.gameObject && isSlotAnimaitonOver)
         {
             SlotDown();
         }

@@ -157,6 +157,18 @@ namespace Carnival.Tests
             Click(ui.prop2Btn);
             Frames(200);
             Assert.True(Data.isShowfrozenTime);
+
+            Rigidbody landed = Waiting; // a ball that lands just before a restart scores when reused
+            Swipe();
+            Frames(30);
+            floor.gameObject.SendMessage("OnCollisionEnter", new Collision(landed.gameObject));
+            Click(ui.pauseBtn);
+            Frames(15);
+            Click(TUSingleton<PauseUI>.singleton.restartBtn);
+            Frames(200);
+            Assert.Same(landed, Waiting);
+            Score();
+            Assert.Equal(2, Data.score);
             AssertNoErrors();
         }
     }

@@ -192,6 +192,13 @@ namespace Carnival.Tests
             Assert.Equal(new object[] { 150, "Nuts_excellent", NutType.none }, Set(2, 2));
             Assert.Equal(new object[] { 200, "prefact", NutType.none }, Set(2, 3));
             Assert.Equal(new[] { 450, 450, 3 }, new[] { Data.score, Context.gn_addup_score, gm.curBlood });
+
+            Catch(NutType.apple, 1); // a fruit caught while the set still pulses stays in the row
+            GoingNutsNutAttribute two = Nut(NutType.apple, 2), lemon = Nut(NutType.lemon, 1);
+            Catch(two);
+            Catch(lemon);
+            Frames(120);
+            Assert.Equal("lemon", ui.curFruit.Find("Icon0").GetComponent<UISprite>().spriteName);
             AssertNoErrors();
         }
     }

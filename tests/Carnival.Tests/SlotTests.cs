@@ -153,6 +153,16 @@ namespace Carnival.Tests
             Context.slot = HoursAhead(0.5).ToString();
             OpenSlot();
             Assert.StartsWith("Next Free Time 00:29:", slot.nextFreeTimeLabel.text);
+
+            Context.slot = HoursAhead(0).ToString(); // the countdown runs out on the screen
+            Frames(1);
+            Assert.True(FreeShown);
+            Context.tickets = 1500;
+            Spin();
+            int tickets = Context.tickets;
+            Frames(5);
+            Spin(); // a tap while the wheel turns does nothing
+            Assert.Equal(tickets, Context.tickets);
             AssertNoErrors();
         }
     }
