@@ -121,6 +121,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 		// multiplier is reset right after, so it affects only one hit.
 		CheckReward();
 		score0 *= moreScore;
+		score1 *= moreScore;
 		moreScore = 1;
 
 		// First hit: the projectile is parented to the target and scores score0. With key set, the

@@ -12,7 +12,7 @@ public class GoingNutsBasketWall : BaseBehaviour
 		if(rb)
 		{
 			// Velocity is replaced, not added, so the body's previous motion is discarded.
-			rb.velocity = collision.transform.right * dis.x;
+			rb.velocity = transformCached.parent.right * Vector3.Dot(dis, transformCached.parent.right);
 			Debug.Log("--------");
 		}
 	}

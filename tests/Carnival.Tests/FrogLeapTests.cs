@@ -207,6 +207,10 @@ namespace Carnival.Tests
                 if (waits) Assert.NotNull(target.GetComponentInChildren<FrogLeapMissileAttribute>());
             }
             Assert.Equal(new[] { 70, 1 }, new[] { Data.score, Context.fl_ships });
+            // A multiplier taken on a leaf's second hit multiplies that hit's 15.
+            leaf = Target(LoaderType.Lotu_leaf);
+            Assert.Equal(5, Hit(MissileType.Frog, leaf));
+            Assert.Equal(30, Hit(MissileType.Frog, leaf, CommonPrefabName.BounsX2_good));
             AssertNoErrors();
         }
     }
