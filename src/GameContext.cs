@@ -1750,15 +1750,16 @@ public class GameContext : Singleton<GameContext> {
         List<Action<string, object[]>> keymemlist = GetKeyListeners(key);
         for (int i = keymemlist.Count - 1; i >= 0; i--)
         {
-            // An exception from a key listener is swallowed so the remaining key listeners still
+            // An exception from a key listener is logged and the remaining key listeners still
             // run. Typed and untyped listeners have no such guard, and an exception there stops
             // the notification.
             try
             {
                 keymemlist[i](key, messages);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Debug.LogError(e);
             }
         }
 
