@@ -8,7 +8,7 @@ public class BalloonDartsDartAttribute : BaseBehaviour
     private float delayTime = 0.3f;
     public bool isTureDart = true;
     private bool isTriggerCheck = false;
-    private List<Transform> tt = new List<Transform>();
+    private List<Transform> joins = new List<Transform>();
     /// <summary>
     /// Darts come from the pool, so the one-hit guard must be cleared on every reuse.
     /// </summary>
@@ -64,17 +64,17 @@ public class BalloonDartsDartAttribute : BaseBehaviour
         {
             // A bullseye pops every balloon under the grandchildren of the sibling "Center".
             Transform parent = other.transform.parent.FindChild("Center");
-            tt.Clear();
+            joins.Clear();
             for (int i = 0; i < parent.childCount; i++)
             {
-                tt.Add(parent.GetChild(i));
+                joins.Add(parent.GetChild(i));
             }
 
-            for (int j = 0; j < tt.Count; j++)
+            for (int j = 0; j < joins.Count; j++)
             {
-                for (int i = 0; i < tt[j].childCount; i++)
+                for (int i = 0; i < joins[j].childCount; i++)
                 {
-                    Transform tp = tt[j].GetChild(i);
+                    Transform tp = joins[j].GetChild(i);
                     BalloonDartsBalloonAttribute attrTemp = tp.GetComponent<BalloonDartsBalloonAttribute>();
                     CheckScore(attrTemp, tp.gameObject);
                 }
@@ -113,7 +113,7 @@ public class BalloonDartsDartAttribute : BaseBehaviour
             int tickets_count = 10;
             jalriNor.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
             Flurry.TicketsOut("BalloonDarts", tickets_count);
-            GameBalloonDartsUI.singlton.ShowTicket(10);
+            GameBalloonDartsUI.singlton.ShowTicket(tickets_count);
         }
         // The multiplier also scales penalties, e.g. a black balloon with an X3 bonus gives -6.
         addScore *= CheckReward(other.transform);
@@ -184,7 +184,7 @@ public class BalloonDartsDartAttribute : BaseBehaviour
             int tickets_count = 10;
             jalriNor.Cs.Singleton<GameContext>.Instance.tickets += tickets_count;
             Flurry.TicketsOut("BalloonDarts", tickets_count);
-            GameBalloonDartsUI.singlton.ShowTicket(10);
+            GameBalloonDartsUI.singlton.ShowTicket(tickets_count);
         });
 
         DestroyReward(tp, "BounsX2_good(Clone)", () => {moreScore = 2;});

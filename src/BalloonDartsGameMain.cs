@@ -581,9 +581,7 @@ public class BalloonDartsGameMain : MonoBehaviour
             {
                 string name = terrainInfo[index].ltd[i].name;
                 GameObject pre = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("Terrain/" + name);
-                GameObject t = null;
-               
-                t = PoolManager.singleton.CreateEx(pre);
+                GameObject t = PoolManager.singleton.CreateEx(pre);
                 t.transform.parent = terrainParent;
                 t.transform.position = terrainInfo[index].ltd[i].pos;
                 t.transform.rotation = Quaternion.Euler(terrainInfo[index].ltd[i].rota);
@@ -926,13 +924,13 @@ public class BalloonDartsGameMain : MonoBehaviour
         GameObject reward = RandomReward(specialType);
         if (reward != null)
         {
-            Transform t_ticket = PoolManager.singleton.CreateEx(reward).transform;
+            Transform t_reward = PoolManager.singleton.CreateEx(reward).transform;
             // The reward is parented under the balloon's "Delete" child, so clearing that child
             // also removes it.
-            t_ticket.parent = t.Find("Delete");
-            t_ticket.localScale = Vector3.one * 0.5f;
-            t_ticket.localPosition = Vector3.up * 1.7f;
-            t_ticket.rotation = Quaternion.Euler(Vector3.zero);
+            t_reward.parent = t.Find("Delete");
+            t_reward.localScale = Vector3.one * 0.5f;
+            t_reward.localPosition = Vector3.up * 1.7f;
+            t_reward.rotation = Quaternion.Euler(Vector3.zero);
         }       
     }
 

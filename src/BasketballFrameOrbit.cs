@@ -140,7 +140,7 @@ public class BasketballFrameOrbit : TUSingleton<BasketballFrameOrbit> {
             posList.Reverse();
         }
         // SetLoops(-1) repeats forever; the tween runs until DOKill on the next OrbitPlay.
-        t.DOLocalPath(posList.ToArray(), time).SetEase(Ease.Linear).SetLoops(-1); ;
+        t.DOLocalPath(posList.ToArray(), time).SetEase(Ease.Linear).SetLoops(-1);
     }
 
 

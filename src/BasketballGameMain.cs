@@ -32,7 +32,7 @@ public class BasketballGameMain : BaseBehaviour
 	private Vector3 frame_score_init_pos;
 	private Texture2D ball_tex_normal;
 	private Texture2D ball_tex_bouquet;
-	private Vector3 frameInitPos;
+	private Vector3 frame_board_init_pos;
 	private float velocityMax;
 	private float lastBallScale;
 	private List<BasketballMachine> cfgInfo;
@@ -74,7 +74,7 @@ public class BasketballGameMain : BaseBehaviour
 		cam_init_angle = Camera.main.transform.rotation.eulerAngles;
 		frame_init_pos = frame_tsf.localPosition;
 		frame_score_init_pos = frame_tsf.FindChild("Ball_Backboard_b/Count8").localPosition;
-		frameInitPos = frame_board_tsf.position;
+		frame_board_init_pos = frame_board_tsf.position;
 		velocityMax = FingerGestures.GetAdjustedPixelDistance( (GameBaseData.singleton.resolution.magnitude * 0.25f));
 	}
 	
@@ -155,7 +155,7 @@ public class BasketballGameMain : BaseBehaviour
 		frame.rotation = Quaternion.identity;
 		board.GetComponent<BasketballFrameCheck>().Reset();
 		// The original frame runs its orbit normally and every added copy runs it reversed.
-		BasketballFrameOrbit.singleton.OrbitPlay(frame, type, speedRatio, frame.transform.localPosition, isResvert);
+		BasketballFrameOrbit.singleton.OrbitPlay(frame, type, speedRatio, frame.localPosition, isResvert);
 	}
 	
 	void Update()
@@ -254,7 +254,7 @@ public class BasketballGameMain : BaseBehaviour
 		// The aim point rises with power, with 0.45 power as the neutral height. For example,
 		// power 0.7 gives (0.7-0.45)*4+1 = 2 units above the board. The point sits 60% of the
 		// board-to-spawn depth back from the board.
-		target_tsf.position = frameInitPos + ((power - 0.45f) * range + 1) * Vector3.up + Mathf.Abs(frameInitPos.z - ballInit_trs.position.z) * 0.6f * Vector3.back;
+		target_tsf.position = frame_board_init_pos + ((power - 0.45f) * range + 1) * Vector3.up + Mathf.Abs(frame_board_init_pos.z - ballInit_trs.position.z) * 0.6f * Vector3.back;
 		// The aim point is shifted sideways by depth / tan(angle), so a 90° swipe adds no sideways
 		// shift.
 		target_tsf.position += Mathf.Abs(target_tsf.position.z - ballInit_trs.position.z) / Mathf.Tan(rad) * Vector3.right;
@@ -547,29 +547,29 @@ public class BasketballGameMain : BaseBehaviour
 		for(int i = 0; i < 5; i++)
 		{
 			// Five pieces fly up and out: back, back-right, back-left, left and right.
-			Rigidbody ball = PoolManager.singleton.CreateEx(ballPiecePrefab).GetComponent<Rigidbody>();
-			ball.GetComponent<CapsuleCollider>().isTrigger = true;
-			ball.mass = 0.1f;
-			ball.transform.parent = null;
-			ball.transform.position = pos;
-			ball.transform.localScale = Vector3.one;
-			ball.isKinematic = false;
-		    ball.useGravity = true;
+			Rigidbody piece = PoolManager.singleton.CreateEx(ballPiecePrefab).GetComponent<Rigidbody>();
+			piece.GetComponent<CapsuleCollider>().isTrigger = true;
+			piece.mass = 0.1f;
+			piece.transform.parent = null;
+			piece.transform.position = pos;
+			piece.transform.localScale = Vector3.one;
+			piece.isKinematic = false;
+		    piece.useGravity = true;
 			float _force = 4;
 			float _angle = 2;
 			if(i == 0)
-					ball.velocity = Vector3.up * _force + Vector3.back * _angle;
+					piece.velocity = Vector3.up * _force + Vector3.back * _angle;
 			else if(i == 1)
-					ball.velocity = Vector3.up * _force + Vector3.back * _angle + Vector3.right * _angle;
+					piece.velocity = Vector3.up * _force + Vector3.back * _angle + Vector3.right * _angle;
 			else if(i == 2)
-					ball.velocity = Vector3.up * _force + Vector3.back * _angle + Vector3.left * _angle;
+					piece.velocity = Vector3.up * _force + Vector3.back * _angle + Vector3.left * _angle;
 			else if(i == 3)
-					ball.velocity = Vector3.up * _force + Vector3.left * _angle;
+					piece.velocity = Vector3.up * _force + Vector3.left * _angle;
 			else if(i == 4)
-				ball.velocity = Vector3.up * _force + Vector3.right * _angle;
-		    ball.AddRelativeTorque(new Vector3(0, 0, -5000));
-			ShowBallFireEffect(ball.gameObject, true);
-			StartCoroutine(DelayDestroyBallPiece(ball.gameObject, 1.2f));
+				piece.velocity = Vector3.up * _force + Vector3.right * _angle;
+		    piece.AddRelativeTorque(new Vector3(0, 0, -5000));
+			ShowBallFireEffect(piece.gameObject, true);
+			StartCoroutine(DelayDestroyBallPiece(piece.gameObject, 1.2f));
 		}
 		
 		GameEffectManager.singleton.PlayWorldEffect( EffectType.basketball_lastball, pos, false, null, 5);
