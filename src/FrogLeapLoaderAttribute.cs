@@ -200,11 +200,11 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 	
 	private void CheckReward()
 	{
-		DestroyReward ("AddTime(Clone)", delegate() {
+		IfRewardPresent ("AddTime(Clone)", delegate() {
 			flGameMain.PauseLoader();
 		});
 		
-		DestroyReward ("Ticket(Clone)", delegate() {
+		IfRewardPresent ("Ticket(Clone)", delegate() {
 			int ticket = 20;
 			jalriNor.Cs.Singleton<GameContext>.Instance.tickets += ticket;
 			Flurry.TicketsOut ("Frogleap", ticket);
@@ -212,27 +212,27 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 			
 		});
 		
-		DestroyReward ("BounsX2_good(Clone)", delegate() {
+		IfRewardPresent ("BounsX2_good(Clone)", delegate() {
 			moreScore = 2;
 		});
 		
-		DestroyReward ("BounsX3_good(Clone)", delegate() {
+		IfRewardPresent ("BounsX3_good(Clone)", delegate() {
 			moreScore = 3;
 		});
 
-		DestroyReward ("BounsX4_good(Clone)", delegate() {
+		IfRewardPresent ("BounsX4_good(Clone)", delegate() {
 			moreScore = 4;
 		});
 
-		DestroyReward ("BounsX2_bad(Clone)", delegate() {
+		IfRewardPresent ("BounsX2_bad(Clone)", delegate() {
 			moreScore = 2;
 		});
 		
-		DestroyReward ("BounsX3_bad(Clone)", delegate() {
+		IfRewardPresent ("BounsX3_bad(Clone)", delegate() {
 			moreScore = 3;
 		});
 		
-		DestroyReward ("BounsX4_bad(Clone)", delegate() {
+		IfRewardPresent ("BounsX4_bad(Clone)", delegate() {
 			moreScore = 4;
 		});
 	}
@@ -240,7 +240,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 	/// <summary>
 	/// A pickup counts only when it is still a child under Delete.
 	/// </summary>
-	private void DestroyReward(string path, Action func) {
+	private void IfRewardPresent(string path, Action func) {
 		Transform tsf = transformCached.FindChild ("Delete/" + path);
 		if (tsf != null && func != null) {
 			func();

@@ -21,7 +21,7 @@ public class GameFrogLeapUI : GameBaseUI
 
 	private TweenAlpha goldHandTween;
 
-	private int pauseTime = 5;
+	private int pauseTime = pauseTimeDefault;
 
 	public static GameFrogLeapUI siglton
 	{
@@ -205,7 +205,7 @@ public class GameFrogLeapUI : GameBaseUI
 	{
 		if (this.pauseTimeLabel)
 		{
-			this.pauseTime = 5;
+			this.pauseTime = pauseTimeDefault;
 			this.pauseTimeLabel.transform.localScale = Vector3.one;
 			this.pauseTimeLabel.text = this.pauseTime.ToString();
 			this.pauseTimeLabel.transform.DOKill(false);
@@ -223,7 +223,7 @@ public class GameFrogLeapUI : GameBaseUI
 			}).OnComplete(delegate
 			{
 				this.pauseTimeLabel.gameObject.SetActiveRecursively(false);
-				this.pauseTime = 5;
+				this.pauseTime = pauseTimeDefault;
 			});
 		}
 	}

@@ -240,7 +240,7 @@ public class GameShootGalleryUI : GameBaseUI
             pauseTimeLabel.transform.DOKill();
             pauseTimeLabel.gameObject.SetActiveRecursively(true);
 
-            pauseTimeLabel.transform.DOScale(2, 1).SetEase(Ease.OutQuint).SetLoops(3).OnStepComplete(() =>
+            pauseTimeLabel.transform.DOScale(2, 1).SetEase(Ease.OutQuint).SetLoops(pauseTimeDefault).OnStepComplete(() =>
             {
                 pauseTimeLabel.transform.localScale = Vector3.one;
                 if (pauseTime > 0)

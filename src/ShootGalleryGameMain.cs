@@ -22,9 +22,9 @@ public class ShootGalleryGameMain :BaseBehaviour {
 	public Transform water;
 	public Material water_base_mat;
 
-	private GameObject scoreDuckPre;
-	private GameObject noneDuckPre;
-	private GameObject blashDuckPre;
+	private GameObject yellowDuckPre;
+	private GameObject orangeDuckPre;
+	private GameObject blackDuckPre;
 	private GameObject bottlePre;
 	private GameObject targetPre;
 
@@ -50,9 +50,9 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			water.GetComponent<Renderer>().material = water_base_mat;
 		}
 
-		scoreDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_Y");
-		noneDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_R");
-		blashDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_B");
+		yellowDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_Y");
+		orangeDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_R");
+		blackDuckPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Duck_B");
 		bottlePre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Bottle");
 		targetPre = ResourcesManager.singleton.Load<GameObject> ("ShootGallery/Target");
 
@@ -104,7 +104,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 
 
 		}else {
-			Ray ray = Camera.main.ScreenPointToRay((Vector3)gesture.Position);
+			Ray ray = Camera.main.ScreenPointToRay(gesture.Position);
 	
 			RaycastHit hitInfo;
 			if (Physics.Raycast(ray, out hitInfo))
@@ -261,8 +261,6 @@ public class ShootGalleryGameMain :BaseBehaviour {
 	/// <param name="go">Go.</param>
 	private void HandleClickResult(GameObject go,DuckType type){
 
-		Vector3 pos = go.transform.position;
-
 		int addScore = 0;
 
 		switch (type) {
@@ -321,7 +319,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 
 		int moreScore = 1;
 
-		DestroyReward (t,"AddTime(Clone)",()=> {
+		IfRewardPresent (t,"AddTime(Clone)",()=> {
 			StopCoroutine("FrozenDuck");
 			// Restarting cuts short any freeze already running, so a second add-time reward gives
 			// a full 3 s freeze again instead of ending early.
@@ -331,7 +329,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			GameShootGalleryUI.singlton.PauseTimeEffect();
 		});
 
-		DestroyReward (t,"Ticket(Clone)",()=> {
+		IfRewardPresent (t,"Ticket(Clone)",()=> {
 			int count = 20;
 
 			GameContext.Instance.tickets += count;
@@ -339,27 +337,27 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			GameShootGalleryUI.singlton.ShowTicket(count);
 		});
 
-		DestroyReward (t,"BounsX2_good(Clone)",()=> {
+		IfRewardPresent (t,"BounsX2_good(Clone)",()=> {
 			moreScore = 2;
 		});
 
-		DestroyReward (t,"BounsX3_good(Clone)",()=> {
+		IfRewardPresent (t,"BounsX3_good(Clone)",()=> {
 			moreScore = 3;
 		});
 
-		DestroyReward (t,"BounsX4_good(Clone)",()=> {
+		IfRewardPresent (t,"BounsX4_good(Clone)",()=> {
 			moreScore = 4;
 		});
 
-		DestroyReward (t,"BounsX2_bad(Clone)",()=> {
+		IfRewardPresent (t,"BounsX2_bad(Clone)",()=> {
 			moreScore = 2;
 		});
 
-		DestroyReward (t,"BounsX3_bad(Clone)",()=> {
+		IfRewardPresent (t,"BounsX3_bad(Clone)",()=> {
 			moreScore = 3;
 		});
 
-		DestroyReward (t,"BounsX4_bad(Clone)",()=> {
+		IfRewardPresent (t,"BounsX4_bad(Clone)",()=> {
 			moreScore = 4;
 		});
 
@@ -378,10 +376,9 @@ public class ShootGalleryGameMain :BaseBehaviour {
 	}
 
 	/// <summary>
-	/// Despite its name this destroys nothing; it only runs the callback when the named reward
-	/// child is present.
+	/// Runs the callback only when the named reward child is present; it destroys nothing.
 	/// </summary>
-	void DestroyReward(Transform p,string path,System.Action func){
+	void IfRewardPresent(Transform p,string path,System.Action func){
 		Transform t = p.FindChild ("Delete/" + path);
 
 		if(t != null)
@@ -473,11 +470,11 @@ public class ShootGalleryGameMain :BaseBehaviour {
 		GameObject pre = null;
 
 		if (type == DuckType.Orange) {
-			pre = noneDuckPre;
+			pre = orangeDuckPre;
 		} else if (type == DuckType.Yellow) {
-			pre = scoreDuckPre;
+			pre = yellowDuckPre;
 		} else if (type == DuckType.Black) {
-			pre = blashDuckPre;
+			pre = blackDuckPre;
 		}
 
 		if (pre == null) {
@@ -529,34 +526,34 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			int idx = Random.Range (0, 5);
 
 			if (idx == 0) {
-				reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.AddTime].pre as GameObject;
+				reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.AddTime].pre;
 			}
 
 			if (idx == 1) {
-				reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.Ticket].pre as GameObject;
+				reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.Ticket].pre;
 			}
 
 			if (idx == 2) {
 				if (type == DuckType.Black) {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX2_good].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX2_good].pre;
 				} else {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX2_bad].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX2_bad].pre;
 				}
 			}
 
 			if (idx == 3) {
 				if (type == DuckType.Black) {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX3_good].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX3_good].pre;
 				} else {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX3_bad].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX3_bad].pre;
 				}
 			}
 
 			if (idx == 4) {
 				if (type == DuckType.Black) {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX4_good].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX4_good].pre;
 				} else {
-					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX4_bad].pre as GameObject;
+					reward = GamePrefabLoad.singleton.commonPrefabs [CommonPrefabName.BounsX4_bad].pre;
 				}
 			}
 		}
