@@ -21,7 +21,6 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 	private int score;
 	private EffectType effectType;
 	private GameObject missile;
-	private static Action fy;
 
 	private void Start () {
 		GameObject gm = GameObject.Find("GameMain");
@@ -115,7 +114,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 		}
 	}
 
-	void HanleResult(int score0, int score1, GameObject mGo, bool key)
+	void HanleResult(int score0, int score1, GameObject mGo, bool takesSecondHit)
 	{
 		// Pickups are collected before scoring so that a multiplier applies to this hit. The
 		// multiplier is reset right after, so it affects only one hit.
@@ -124,8 +123,8 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 		score1 *= moreScore;
 		moreScore = 1;
 
-		// First hit: the projectile is parented to the target and scores score0. With key set, the
-		// target then waits for a second hit, which scores score1.
+		// First hit: the projectile is parented to the target and scores score0. With
+		// takesSecondHit set, the target then waits for a second hit, which scores score1.
 		if (missileNum == 0)
 		{
 			if(flGameMain.isShowGoldHand)
@@ -136,7 +135,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 			{
 				score = score0;
 			}
-			if (key)
+			if (takesSecondHit)
 			{
 				missileNum = 1;
 			}
@@ -163,7 +162,7 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 			flGameMain.CreateMissile();
 			flGameMain.AnimationStopCheck(mGo);
 		}
-		else if (missileNum == 1 && key)
+		else if (missileNum == 1 && takesSecondHit)
 		{
 			if(flGameMain.isShowGoldHand)
 			{
@@ -177,8 +176,8 @@ public class FrogLeapLoaderAttribute : BaseBehaviour
 			missileNum = 0;
 		}
 		
-		// A target is destroyed after a non-key hit or after its second hit.
-		if (missileNum == 0 || !key)
+		// A target is destroyed after its only hit or after its second hit.
+		if (missileNum == 0 || !takesSecondHit)
 		{
 			Utils.DestroyChild(transformCached.FindChild("Delete"));
 			PoolManager.singleton.DestroyEx(mGo);

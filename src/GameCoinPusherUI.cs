@@ -76,8 +76,8 @@ public class GameCoinPusherUI : GameBaseUI
 			TUSingleton<PauseUI>.singleton.quitBtnCallback = new Action(this.cpGameMain.SaveScene);
 			TUSingleton<FailedUI>.singleton.quitCallback = new Action(this.cpGameMain.SaveScene);
 		}));
-		GameObject gameObject = GameObject.Find("GameMain");
-		this.cpGameMain = gameObject.GetComponent<CoinPusherGameMain>();
+		GameObject gameMain = GameObject.Find("GameMain");
+		this.cpGameMain = gameMain.GetComponent<CoinPusherGameMain>();
 		// Each child of continueCoinParent is expected to carry a UISprite; a child without one
 		// leaves a null that FreshContinueCoin will hit.
 		this.continueCoins = new UISprite[this.continueCoinParent.childCount];

@@ -72,8 +72,8 @@ public class GameDollCatcherUI : GameBaseUI
 				}
 			};
 		}));
-		GameObject gameObject = GameObject.Find("GameMain");
-		this.tmGameMain = gameObject.GetComponent<DollCatcherGameMain>();
+		GameObject gameMain = GameObject.Find("GameMain");
+		this.tmGameMain = gameMain.GetComponent<DollCatcherGameMain>();
 		EventDelegate.Set(this.prop1Btn.onClick, delegate()
 		{
 			if (GameBaseData.singleton.GetPropNum(PropType.Prop1).num > 0)

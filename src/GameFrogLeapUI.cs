@@ -76,8 +76,8 @@ public class GameFrogLeapUI : GameBaseUI
 				}
 			};
 		}));
-		GameObject gameObject = GameObject.Find("GameMain");
-		this.flGameMain = gameObject.GetComponent<FrogLeapGameMain>();
+		GameObject gameMain = GameObject.Find("GameMain");
+		this.flGameMain = gameMain.GetComponent<FrogLeapGameMain>();
 		EventDelegate.Set(this.prop1Btn.onClick, delegate()
 		{
 			if (GameBaseData.singleton.GetPropNum(PropType.Prop1).num > 0)

@@ -31,7 +31,7 @@ public class GameGoingNutsUI : GameBaseUI
 	/// Acts as a lock: ShowFruit only starts a new sequence while this is true, and the finishing
 	/// callback sets it back.
 	/// </summary>
-	private bool isShowCurFruit = true;																		//当前状态显示标签
+	private bool canShowCurFruit = true;																		//当前状态显示标签
 
 	public Transform curFruit;																				//当前状态
 	public Transform blood;																					//血量
@@ -289,9 +289,9 @@ public class GameGoingNutsUI : GameBaseUI
 		// Icons with index up to endNum show the nut sprite, and the icons from startNum to endNum
 		// pulse one after another; the last pulse clears the lock. Example: startNum 1, endNum 2
 		// means icons 0 to 2 are filled and icons 1 and 2 pulse.
-		if (isShowCurFruit) 
+		if (canShowCurFruit) 
 		{
-			isShowCurFruit = false;
+			canShowCurFruit = false;
 
 			Sequence fruitSeq = DOTween.Sequence ().SetUpdate(true);
 
@@ -319,7 +319,7 @@ public class GameGoingNutsUI : GameBaseUI
 							fruitSeq.Append(icon.transform.DOScale(1.2f, 0.1f).SetLoops(2, LoopType.Yoyo).SetUpdate(true).OnComplete(delegate( ) 
 							                                                                                            {
 								curFruitQueue.Remove(info);
-								isShowCurFruit = true;
+								canShowCurFruit = true;
 								
 								// A completed set of three (endNum index 2) flies stars to the
 								// score and queues an empty entry, which clears the row, unless
@@ -348,7 +348,7 @@ public class GameGoingNutsUI : GameBaseUI
 					if(i == curFruit.childCount - 1)
 					{
 						curFruitQueue.Remove(info);
-						isShowCurFruit = true;
+						canShowCurFruit = true;
 					}
 				}
 			}

@@ -15,7 +15,7 @@ public class FruitData
 
 	public int m_num;
 
-	public void Add(NutType type, int num)
+	public void Set(NutType type, int num)
 	{
 		m_type = type;
 		m_num = num;
@@ -71,7 +71,7 @@ public class GoingNutsGameMain : BaseBehaviour
 	/// One shuffle bag per spawn column (four), so each column cycles through every species before
 	/// repeating.
 	/// </summary>
-	private List<int>[] values = { new List<int>(), new List<int>(), new List<int>(), new List<int>() };
+	private List<int>[] speciesBags = { new List<int>(), new List<int>(), new List<int>(), new List<int>() };
 
 	private void Awake()
 	{
@@ -311,17 +311,17 @@ public class GoingNutsGameMain : BaseBehaviour
 		string[] speciesInfo = goingNutCfgInfo.Species.Split('_');
 		for(int i = 0; i < 4; i++)
 		{
-			if(values[i].Count == 0)
+			if(speciesBags[i].Count == 0)
 			{
 				for(int j = 0; j < speciesInfo.Length; j++)
 				{
-					values[i].Add(int.Parse(speciesInfo[j]));
+					speciesBags[i].Add(int.Parse(speciesInfo[j]));
 				}
 			}
 
-			randomNum = values[i][Random.Range(0, values[i].Count)];
+			randomNum = speciesBags[i][Random.Range(0, speciesBags[i].Count)];
 			// Removes one occurrence, so the bag refills only after every species was drawn.
-			values[i].Remove(randomNum);
+			speciesBags[i].Remove(randomNum);
 
 			NutType type;
 			// Any species code other than 0, 1 or 2 falls through to berry.
@@ -519,9 +519,9 @@ public class GoingNutsGameMain : BaseBehaviour
 		StopAllCoroutines();
 		Utils.DestroyChild(fruitParent);
 
-		for(int i = 0; i < values.Length; i++)
+		for(int i = 0; i < speciesBags.Length; i++)
 		{
-			values[i].Clear();
+			speciesBags[i].Clear();
 		}
 	}
 
@@ -556,7 +556,7 @@ public class GoingNutsGameMain : BaseBehaviour
 	/// <summary>
 	/// Sums, without removing, the counts of all falling fruit of the given type.
 	/// </summary>
-	public int ClearFruit(NutType type)
+	public int CountFallingFruit(NutType type)
 	{
 		int curFruitNum = 0;
 		for(int i = 0; i < fruitParent.childCount; i++)

@@ -104,7 +104,7 @@ public class GoingNutsNutAttribute : BaseBehaviour
 				{
 					// Papaya adds the falling fruit of the current type; if that still falls short
 					// of three, the set is forced to three.
-					int curFruitNum = gnGameMain.ClearFruit(gnGameMain.curFruit.m_type);
+					int curFruitNum = gnGameMain.CountFallingFruit(gnGameMain.curFruit.m_type);
 
 					// With no current set this calls the check with type none and count three.
 					if(gnGameMain.curFruit.m_type == NutType.none)
@@ -155,7 +155,7 @@ public class GoingNutsNutAttribute : BaseBehaviour
 
 			GameGoingNutsUI.singleton.ShowFruitAdd(type, gnGameMain.curFruit.m_num, curFruitNum);
 
-			gnGameMain.curFruit.Add(type, curFruitNum);
+			gnGameMain.curFruit.Set(type, curFruitNum);
 
 			if(curFruitNum >= 3)
 			{

@@ -135,7 +135,7 @@ namespace Carnival.Tests
             string set = gm.curFruit.m_type.ToString();
             // With none of its type falling, the papaya forces the set to three.
             foreach (GoingNutsNutAttribute n in Falling.Where(n => n.type == gm.curFruit.m_type)) PoolManager.singleton.DestroyEx(n.gameObject);
-            int falling = gm.ClearFruit(gm.curFruit.m_type);
+            int falling = gm.CountFallingFruit(gm.curFruit.m_type);
             Assert.Equal(falling < 2 ? 100 : 100 + (falling - 2) * 50, Catch(papaya));
             Frames(60); // the set forced to three pulses and its row clears
             Assert.DoesNotContain(ui.curFruit.GetComponentsInChildren<UISprite>(), s => s.spriteName == set);
