@@ -559,7 +559,7 @@ public class CoinPusherGameMain : MonoBehaviour
 	private Vector3 GetWorldPosByScreenPos(Vector2 screenPos)
 	{
 		// When the ray hits nothing the coin is dropped above the world origin.
-		ray = Camera.main.ScreenPointToRay((Vector3)screenPos);
+		ray = Camera.main.ScreenPointToRay(screenPos);
 		if(Physics.Raycast(ray, out hit))
 		{
 			return hit.point;
@@ -629,7 +629,7 @@ public class CoinPusherGameMain : MonoBehaviour
 			System.TimeSpan l = System.DateTime.UtcNow.Subtract(new System.DateTime(long.Parse(GameContext.Instance.cp_gametime)));
 			// One coin is owed for every 540 seconds offline; the fraction is kept until the cast
 			// below.
-			double secondsgap = l.TotalSeconds / interval;
+			double owedCoins = l.TotalSeconds / interval;
 			int count = GameContext.Instance.cp_usercoin;
 			if(count >= initCoinNum - 20)
 			{
@@ -642,18 +642,18 @@ public class CoinPusherGameMain : MonoBehaviour
 			{
 				// e.g. 30 coins and 20000 seconds away gives about 37 owed, more than 60, so the
 				// dialog shows 30.
-				if(count + secondsgap >= initCoinNum)
+				if(count + owedCoins >= initCoinNum)
 				{
-					secondsgap = initCoinNum - count;
+					owedCoins = initCoinNum - count;
 					UserCoinNum(initCoinNum);
 				}
 				else
 				{
 					// Sets count plus the owed coins onto the 0 of userCoinCount, e.g. 10 coins
 					// and 5 owed gives 15.
-					UserCoinNum(count + (int)secondsgap);
+					UserCoinNum(count + (int)owedCoins);
 				}
-				GameCoinPusherUI.singleton.ShowOfflineDialog((int)secondsgap, true);
+				GameCoinPusherUI.singleton.ShowOfflineDialog((int)owedCoins, true);
 			}
 		}
 		else

@@ -81,19 +81,19 @@ public class DollCatcherCollection : BaseBehaviour
 
             // The toy's type is read after pooling it; curDolls keeps one entry per type, so a new
             // type gets count one and a known type is incremented.
-            bool isExit = false;
+            bool isExist = false;
             for (int i = 0; i < tmGameMain.curDolls.Count; i++)
             {
                 DollCfgInfo doll = tmGameMain.curDolls[i];
                 if (doll.type == toysClass.type)
                 {
                     doll.count++;
-                    isExit = true;
+                    isExist = true;
 					GameDollCatcherUI.singleton.TargetDoll(doll.GetToysIconName());
                     break;
                 }
             }
-            if (!isExit)
+            if (!isExist)
             {
                 DollCfgInfo info = new DollCfgInfo();
                 info.type = toysClass.type;

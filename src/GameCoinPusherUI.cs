@@ -73,8 +73,8 @@ public class GameCoinPusherUI : GameBaseUI
 		base.StartFirst();
 		base.StartCoroutine(base.LoadUI(delegate
 		{
-			TUSingleton<PauseUI>.singleton.quitBtnCallback = new Action(this.cpGameMain.SaveScene);
-			TUSingleton<FailedUI>.singleton.quitCallback = new Action(this.cpGameMain.SaveScene);
+			TUSingleton<PauseUI>.singleton.quitBtnCallback = this.cpGameMain.SaveScene;
+			TUSingleton<FailedUI>.singleton.quitCallback = this.cpGameMain.SaveScene;
 		}));
 		GameObject gameMain = GameObject.Find("GameMain");
 		this.cpGameMain = gameMain.GetComponent<CoinPusherGameMain>();
@@ -229,17 +229,17 @@ public class GameCoinPusherUI : GameBaseUI
 		if (this.cpGameMain.userCoinCount <= 0)
 		{
 			this.SetNoCoinWinVisiable(true);
-			UILabel component = this.noCoinBuyBtn.transform.FindChild("Label").GetComponent<UILabel>();
-			Transform transform = this.noCoin.FindChild("Windows/Title1");
+			UILabel buyLabel = this.noCoinBuyBtn.transform.FindChild("Label").GetComponent<UILabel>();
+			Transform title1 = this.noCoin.FindChild("Windows/Title1");
 			if (GameBaseData.singleton.GetPropNum(PropType.Prop1).num <= 0)
 			{
-				component.text = "BUY";
-				transform.gameObject.SetActiveRecursively(true);
+				buyLabel.text = "BUY";
+				title1.gameObject.SetActiveRecursively(true);
 			}
 			else
 			{
-				component.text = "USE";
-				transform.gameObject.SetActiveRecursively(false);
+				buyLabel.text = "USE";
+				title1.gameObject.SetActiveRecursively(false);
 			}
 		}
 	}
@@ -322,15 +322,15 @@ public class GameCoinPusherUI : GameBaseUI
 		Vector3 localPosition = sprite.transform.localPosition;
 		// Places the sprite just below the bottom edge. Example: screen height 1280 and sprite
 		// height 200 give y = -640 - 100 = -740.
-		localPosition.y = -Utils.GetNGUIScreenSize().y * 0.5f - (float)sprite.height * 0.5f;
+		localPosition.y = -Utils.GetNGUIScreenSize().y * 0.5f - sprite.height * 0.5f;
 		sprite.transform.localPosition = localPosition;
 	}
 
-	public void ShowOfflineDialog(int ticketNum, bool normal)
+	public void ShowOfflineDialog(int coinNum, bool normal)
 	{
 		if (normal)
 		{
-			this.title1Label.text = "While you were offline you gained [00FF00]" + ticketNum + "[-] Coins";
+			this.title1Label.text = "While you were offline you gained [00FF00]" + coinNum + "[-] Coins";
 		}
 		else
 		{
@@ -349,9 +349,9 @@ public class GameCoinPusherUI : GameBaseUI
 		this.ShowMiddleEffect(this.doll_effect, "Coin_price");
 	}
 
-	private void ShowMiddleEffect(UISprite sp, string name)
+	private void ShowMiddleEffect(UISprite sp, string spriteName)
 	{
-		sp.spriteName = name;
+		sp.spriteName = spriteName;
 		sp.MakePixelPerfect();
 		// Kills any running scale tween so a repeat call restarts from zero rather than stacking.
 		sp.transform.DOKill(false);

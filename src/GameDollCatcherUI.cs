@@ -100,12 +100,12 @@ public class GameDollCatcherUI : GameBaseUI
 		{
 			this.startPlayWin.gameObject.SetActiveRecursively(false);
 			this.LevelShow(null);
-			UIWidget component = this.finger.GetComponent<UIWidget>();
-			component.SetAnchor(null);
+			UIWidget fingerWidget = this.finger.GetComponent<UIWidget>();
+			fingerWidget.SetAnchor(null);
 			// The anchor is dropped while the finger is placed over the joystick's screen
 			// position, then re-anchored to the parent at that spot.
 			this.finger.transform.position = Utils.GetScreenPos(this.tmGameMain.joystickTsf.position, null);
-			component.SetAnchor(this.finger.transform.parent);
+			fingerWidget.SetAnchor(this.finger.transform.parent);
 			base.StartCoroutine(this.StartShowFinger());
 			this.tmGameMain.Play();
 			this.FreshIcon();
@@ -185,10 +185,10 @@ public class GameDollCatcherUI : GameBaseUI
 				}
 			}
 			Transform child = this.toys.GetChild(j);
-			UISprite component = child.FindChild("Icon").GetComponent<UISprite>();
-			UILabel component2 = child.FindChild("Icon/Label").GetComponent<UILabel>();
-			component.spriteName = dollCfgInfo.GetToysIconName();
-			component2.text = num + "/" + count.ToString();
+			UISprite icon = child.FindChild("Icon").GetComponent<UISprite>();
+			UILabel label = child.FindChild("Icon/Label").GetComponent<UILabel>();
+			icon.spriteName = dollCfgInfo.GetToysIconName();
+			label.text = num + "/" + count.ToString();
 			child.gameObject.SetActiveRecursively(true);
 		}
 	}
@@ -215,9 +215,9 @@ public class GameDollCatcherUI : GameBaseUI
 		for (int i = 0; i < this.toys.childCount; i++)
 		{
 			Transform child = this.toys.GetChild(i);
-			UISprite component = child.FindChild("Icon").GetComponent<UISprite>();
+			UISprite icon = child.FindChild("Icon").GetComponent<UISprite>();
 			// Only the first slot whose icon matches spriteName pulses and gets the flying stars.
-			if (component.spriteName.Equals(spriteName))
+			if (icon.spriteName.Equals(spriteName))
 			{
 				child.DOScale(1.5f, 0.8f).SetEase(Ease.OutBack).SetLoops(2, LoopType.Yoyo).SetUpdate(true);
 				TUSingleton<StarFlyManager>.singleton.Fly(5, this.getDoll.transform.position, child.position, spriteName);
