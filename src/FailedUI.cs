@@ -26,7 +26,6 @@ public class FailedUI : TUSingleton<FailedUI>
 	public Action restartCallback;
 	public Action quitCallback;
 	
-	private static Action hv;
 	private GameObject shopUI;
 	
 	// Use this for initialization

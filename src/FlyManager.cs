@@ -45,8 +45,8 @@ public class FlyManager : TUSingleton<FlyManager>
         {
             GameObject src = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("UI/TextureUI");
             Transform flyCopy = PoolManager.singleton.CreateEx(src).transform;
-            TextureUI scoreUI = Utils.AddComponentEx(flyCopy.gameObject, "TextureUI") as TextureUI;
-            scoreUI.PlayScoreFlyInWorld(content, worldPos, distance, flyTime, stayTime);
+            TextureUI textureUI = Utils.AddComponentEx(flyCopy.gameObject, "TextureUI") as TextureUI;
+            textureUI.PlayScoreFlyInWorld(content, worldPos, distance, flyTime, stayTime);
             return flyCopy.gameObject;
         }
         return null;
@@ -76,10 +76,10 @@ public class FlyManager : TUSingleton<FlyManager>
         {
             GameObject src = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("UI/TextureUI");
             Transform flyCopy = PoolManager.singleton.CreateEx(src).transform;
-            TextureUI scoreUI = Utils.AddComponentEx(flyCopy.gameObject, "TextureUI") as TextureUI;
+            TextureUI textureUI = Utils.AddComponentEx(flyCopy.gameObject, "TextureUI") as TextureUI;
             // Texture popups start from the prefab's own local position; screenPos is ignored for
             // this type.
-            scoreUI.PlayScoreInScreen(content, src.transform.localPosition, distance, flyTime, stayTime);
+            textureUI.PlayScoreInScreen(content, src.transform.localPosition, distance, flyTime, stayTime);
             return flyCopy.gameObject;
         }
         else if (type == FlyType.Achievement)

@@ -107,12 +107,12 @@ public class GameAchievement : TUSingleton<GameAchievement>
 	/// <param name="type">Type.</param>
 	void SetGameInfo(List<AchievementListerInfo> infoList,int index,GameType type) {
 
-		AchievementListerInfo achievementInfo = new AchievementListerInfo ();
+		AchievementListerInfo listerInfo = new AchievementListerInfo ();
 		// Conditions are trimmed before parsing since stray whitespace in the table would change
 		// the expression text.
-		achievementInfo.gameContextBoolExpression = GameContextBoolExpression.Get (this.achievementInfo [index].condition.Trim ());
-		achievementInfo.achievement = this.achievementInfo [index];
-		infoList.Add (achievementInfo);
+		listerInfo.gameContextBoolExpression = GameContextBoolExpression.Get (this.achievementInfo [index].condition.Trim ());
+		listerInfo.achievement = this.achievementInfo [index];
+		infoList.Add (listerInfo);
 
 		GameItemInfo gameItemInfo = new GameItemInfo ();
 		gameItemInfo.name = this.achievementInfo [index].group_id;

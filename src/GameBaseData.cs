@@ -90,11 +90,11 @@ public class GameBaseData : BaseBehaviour
 
         // The prop table must be read here before any ChangeGame call, because GetPropNum indexes
         // propInfoDic directly and throws if it is empty.
-        propInfo = GameMain.ins.model.SelectAll<Prop>();
+        propCfgInfo = GameMain.ins.model.SelectAll<Prop>();
         GetPropInfo();
     }
 
-    List<Prop> propInfo;
+    List<Prop> propCfgInfo;
 
     public void ShowAds()
     {
@@ -353,9 +353,9 @@ public class GameBaseData : BaseBehaviour
         for (int i = 0; i < 8; i++)
         {
             GameType tmpGame = (GameType)i;
-            for (int j = 0; j < propInfo.Count; j++)
+            for (int j = 0; j < propCfgInfo.Count; j++)
             {
-                string[] strs = propInfo[j].id.Split('-');
+                string[] strs = propCfgInfo[j].id.Split('-');
                 // Every id is split and parsed on every pass of the outer loop; an id without '-'
                 // or with a non-numeric suffix throws here, even for rows of other games.
                 PropType propType = (PropType)int.Parse(strs[1]);
@@ -363,10 +363,10 @@ public class GameBaseData : BaseBehaviour
                 if (strs[0].Equals(tmpGame.ToString().Replace('_', ' ')))
                 {
                     PropInfo info = new PropInfo();
-                    info.name = propInfo[j].name;
-                    info.iconName = propInfo[j].iconName;
-                    info.introduce = propInfo[j].introduce;
-                    info.unit_price = propInfo[j].price;
+                    info.name = propCfgInfo[j].name;
+                    info.iconName = propCfgInfo[j].iconName;
+                    info.introduce = propCfgInfo[j].introduce;
+                    info.unit_price = propCfgInfo[j].price;
                     if (propInfoDic.ContainsKey(tmpGame))
                     {
                         // A duplicate game-prop row throws ArgumentException from Dictionary.Add.

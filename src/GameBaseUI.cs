@@ -69,7 +69,6 @@ public class GameBaseUI : BaseUI {
 		}
 	}
 	
-	static System.Action iq;
 	bool isPlayOver = true;
 	
 	/// <summary>

@@ -15,12 +15,12 @@ public class StarFlyManager : TUSingleton<StarFlyManager> {
     public void Fly(int size, Vector3 startPos, Vector3 endPos, string iconName = "Win_star") {
         var go = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("UI/StarFlyUI");
         for (int i = 0; i < size; i++) {
-            var transform = PoolManager.singleton.CreateEx(go).transform;
-            var sf = transform.GetComponent<StarFlyUI>();
+            var starTsf = PoolManager.singleton.CreateEx(go).transform;
+            var sf = starTsf.GetComponent<StarFlyUI>();
             sf.startPos = startPos;
             sf.endPos = endPos;
             sf.icon.spriteName = iconName;
-            transform.DOScaleZ(1.1f, Random.Range(0, 0.5f) * 0.5f).SetLoops(2, LoopType.Yoyo).SetUpdate(true)
+            starTsf.DOScaleZ(1.1f, Random.Range(0, 0.5f) * 0.5f).SetLoops(2, LoopType.Yoyo).SetUpdate(true)
                 .OnComplete(()=>{
                     sf.Fly();
             });

@@ -55,9 +55,9 @@ public class UnityHandler : BaseBehaviour {
 	}
 
 	public void GetServerTime(string serverTime) {
-		double milis = Double.Parse (serverTime);
-		if (milis >= 0) {
-			DateTime date = Utils.dtBase.AddSeconds (milis);
+		double seconds = Double.Parse (serverTime);
+		if (seconds >= 0) {
+			DateTime date = Utils.dtBase.AddSeconds (seconds);
 			if (string.Equals(Singleton<GameContext>.Instance.gamelatestdate, "null")) {
 				Singleton<GameContext>.Instance.gamelatestdate = date.ToString();
 			}
