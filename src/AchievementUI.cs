@@ -95,7 +95,7 @@ public class AchievementUI : BaseBehaviour
 	{
 		for(int i=0;i<TUSingleton<GameAchievement>.singleton.gameItemInfoList.Count;i++)
 		{
-			Transform item = (PoolManager.singleton.CreateEx(gameItemPre)as GameObject).transform;
+			Transform item = PoolManager.singleton.CreateEx(gameItemPre).transform;
 			item.parent = gamesParent;
 			item.localScale = Vector3.one;
 			item.rotation = Quaternion.identity;
@@ -173,7 +173,7 @@ public class AchievementUI : BaseBehaviour
 		for(int i=0;i<info.Count;i++)
 		{
 			int index = i;
-			Transform item = (PoolManager.singleton.CreateEx(achievementItemPre)as GameObject).transform; 
+			Transform item = PoolManager.singleton.CreateEx(achievementItemPre).transform; 
 			item.parent = gamesParent;
 			item.localScale = Vector3.one;
 			item.rotation = Quaternion.identity;

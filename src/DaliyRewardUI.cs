@@ -106,7 +106,7 @@ public class DaliyRewardUI : BaseBehaviour
 		{
 			// Adding the bit equals setting it only because the check above proved it clear;
 			// adding a set bit would carry into the next day.
-			jalriNor.Cs.Singleton<GameContext>.Instance.dayliy_reward += 1<<(index & 31);
+			jalriNor.Cs.Singleton<GameContext>.Instance.dayliy_reward += 1<<index;
 			var contentId = daliyRewardInfo[index].reward_id;
 			var num = daliyRewardInfo[index].reward_num;
 			var orignal = jalriNor.Cs.Singleton<GameContext>.Instance.GetKvPref<int>(contentId);

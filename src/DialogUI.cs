@@ -24,7 +24,7 @@ public class DialogUI : TUSingleton<DialogUI>
 	// Use this for initialization
 	void Start () 
 	{
-		GameObject obj = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("UI/ShopUI");
+		TUSingleton<ResourcesManager>.singleton.Load<GameObject>("UI/ShopUI");
 	}
 	
 	/// <summary>

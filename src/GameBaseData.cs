@@ -100,7 +100,7 @@ public class GameBaseData : BaseBehaviour
     {
         // Ads show on every third play count, including count 0, so 0, 3 and 6 show and 1 and 2 do
         // not.
-        bool isCouldShow = singleton.gamePlayCount % 3 == 0 ? true : false;
+        bool isCouldShow = singleton.gamePlayCount % 3 == 0;
 
         if (isCouldShow)
         {

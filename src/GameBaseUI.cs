@@ -193,7 +193,6 @@ public class GameBaseUI : BaseUI {
 			&& !TUSingleton<SuccessfulUI>.singleton.gameObjectCached.active
 			&& !TUSingleton<RateUI>.singleton.gameObjectCached.active
 			&& !DoodlePlatform.IsFullScreenShowing ()
-			&& !MaskTransfer.singleton.gameObjectCached.active
 			&& !MaskTransfer.singleton.gameObjectCached.active) {
 			
 			ShowPauseUI (true);

@@ -1626,41 +1626,35 @@ public class GameContext : Singleton<GameContext> {
     public IComparable GetValue(string key)
     {
         Func<string, IComparable> methodFunc = null;
-        IComparable comparableValue = null;
         // A cached delegate reads the same in-memory store or preference it was built for. If the
         // key later moves to another typed dictionary, it is not looked up again.
         if (methodDict.TryGetValue(key, out methodFunc))
         {
-            comparableValue = methodFunc(key);
-            return comparableValue;
+            return methodFunc(key);
         }
         else if (ContainsKey<int>(key))
         {
-            methodFunc = k => GetKv<int>(k) as IComparable;
+            methodFunc = k => GetKv<int>(k);
             methodDict[key] = methodFunc;
-            comparableValue = methodFunc(key);
-            return comparableValue;
+            return methodFunc(key);
         }
         else if (ContainsKey<float>(key))
         {
-            methodFunc = k => GetKv<float>(k) as IComparable;
+            methodFunc = k => GetKv<float>(k);
             methodDict[key] = methodFunc;
-            comparableValue = methodFunc(key);
-            return comparableValue;
+            return methodFunc(key);
         }
         else if (ContainsKey<bool>(key))
         {
-            methodFunc = k => GetKv<bool>(k) as IComparable;
+            methodFunc = k => GetKv<bool>(k);
             methodDict[key] = methodFunc;
-            comparableValue = methodFunc(key);
-            return comparableValue;
+            return methodFunc(key);
         }
         else if (ContainsKey<string>(key))
         {
             methodFunc = k => GetKv<string>(k);
             methodDict[key] = methodFunc;
-            comparableValue = methodFunc(key);
-            return comparableValue;
+            return methodFunc(key);
         }
         else
         {
@@ -1671,10 +1665,9 @@ public class GameContext : Singleton<GameContext> {
             int intValue = GetKvPref<int>(key, defaultInt);
             if (intValue != defaultInt)
             {
-                methodFunc = k => GetKvPref<int>(k) as IComparable;
+                methodFunc = k => GetKvPref<int>(k);
                 methodDict[key] = methodFunc;
-                comparableValue = methodFunc(key);
-                return comparableValue;
+                return methodFunc(key);
             }
             else
             {
@@ -1682,10 +1675,9 @@ public class GameContext : Singleton<GameContext> {
                 float floatValue = GetKvPref<float>(key, defaultFloat);
                 if (floatValue - defaultFloat > 0.1f)
                 {
-                    methodFunc = k => GetKvPref<float>(k) as IComparable;
+                    methodFunc = k => GetKvPref<float>(k);
                     methodDict[key] = methodFunc;
-                    comparableValue = methodFunc(key);
-                    return comparableValue;
+                    return methodFunc(key);
                 }
                 else
                 {
@@ -1695,15 +1687,13 @@ public class GameContext : Singleton<GameContext> {
                     {
                         methodFunc = k => GetKvPref<string>(k);
                         methodDict[key] = methodFunc;
-                        comparableValue = methodFunc(key);
-                        return comparableValue;
+                        return methodFunc(key);
                     }
                     else
                     {
-                        methodFunc = k => GetKvPref<bool>(k) as IComparable;
+                        methodFunc = k => GetKvPref<bool>(k);
                         methodDict[key] = methodFunc;
-                        comparableValue = methodFunc(key);
-                        return comparableValue;
+                        return methodFunc(key);
                     }
 
                 }

@@ -502,11 +502,7 @@ public class GameMainScene : BaseUI
 
             TimeSpan ts = oldTime.Subtract(serverTime);
 
-            string result = string.Empty;
-
-            result = Utils.CoverTimeHHMMSS(48, ts);
-            
-            limitedTime.text = result;
+            limitedTime.text = Utils.CoverTimeHHMMSS(48, ts);
             // The server time is moved forward one second each tick instead of being fetched
             // again. It is stored back as text, so it must parse again on the next tick.
             GameBaseData.singleton.gameServerTime = serverTime.AddSeconds(1).ToString();//plus a sec

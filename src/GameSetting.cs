@@ -73,7 +73,7 @@ public class GameSetting : BaseBehaviour
 		SetIconStatus(soundBtn.transform, jalriNor.Cs.Singleton<GameContext>.Instance.audio_sound);
 		SetIconStatus(musicBtn.transform, jalriNor.Cs.Singleton<GameContext>.Instance.audio_music);
 		// game_push is stored as an int, and only 1 counts as on.
-		SetIconStatus(gamePushBtn.transform, jalriNor.Cs.Singleton<GameContext>.Instance.game_push == 1 ? true : false);
+		SetIconStatus(gamePushBtn.transform, jalriNor.Cs.Singleton<GameContext>.Instance.game_push == 1);
     }
 
     private void SetIconStatus(Transform t, bool b)

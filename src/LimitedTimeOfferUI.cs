@@ -123,11 +123,7 @@ public class LimitedTimeOfferUI : TUSingleton<LimitedTimeOfferUI>
             DateTime nowTime = DateTime.Parse(GameBaseData.singleton.gameServerTime);
             DateTime targetTime = DateTime.Parse(GameContext.Instance.gamelatestdate).AddHours(48);
             TimeSpan ts = targetTime.Subtract(nowTime);
-            string str = string.Empty;
-
-            str = Utils.CoverTimeHHMMSS(48, ts);
-
-            leftTime.text = str;
+            leftTime.text = Utils.CoverTimeHHMMSS(48, ts);
         }
         catch (Exception)
         {

@@ -29,7 +29,7 @@ public class ResolutionOpt : BaseBehaviour {
 				designHeight=Mathf.FloorToInt(designWidth/hwRatio);
 			}
 			
-			float scaleRatio=designWidth/(float)screenWidth;
+			float scaleRatio=designWidth/screenWidth;
 			// Screens no wider than the design width are left alone.
 			if (scaleRatio<1)
 			{

@@ -28,7 +28,7 @@ public class ResourcesManager :TUSingleton<ResourcesManager>
 		}
 		var gos = Resources.LoadAll(path); 
 		prefabArrDic.Add(path, gos);
-		return gos as Object[];
+		return gos;
 	}
 	public void Release(){
 		prefabDic.Clear();

@@ -165,7 +165,7 @@ public class SlotUI : BaseUI
                 var timeSlot = double.Parse(Singleton<GameContext>.Instance.slot);
                 // The slot value holds the next free time in milliseconds. A bad value throws and
                 // the label keeps its old text.
-                nextFreeTimeLabel.text = "Next Free Time " + Utils.CoverTimeHHMMSS(6, Utils.MillsToDateTime(timeSlot).Subtract(DateTime.UtcNow));
+                nextFreeTimeLabel.text = "Next Free Time " + Utils.CoverTimeHHMMSS(FREE_SLOT_TIME, Utils.MillsToDateTime(timeSlot).Subtract(DateTime.UtcNow));
                 // A countdown that runs out between spins makes the next spin free at once.
                 if (!canSlot && isSlotAnimaitonOver && Utils.MillsToDateTime(timeSlot) <= DateTime.UtcNow)
                 {
@@ -239,8 +239,8 @@ public class SlotUI : BaseUI
             // Ten items are spaced 36 degrees apart around a circle of radius slotItemR, each one
             // pushed 0.35 forward.
             float angle = 36 * i;
-            float sinAngle = Mathf.PI / 180 * angle;
-            slotItem.localPosition = (Vector3.right * Mathf.Sin(sinAngle) + Vector3.up * Mathf.Cos(sinAngle)) * slotItemR
+            float radians = Mathf.PI / 180 * angle;
+            slotItem.localPosition = (Vector3.right * Mathf.Sin(radians) + Vector3.up * Mathf.Cos(radians)) * slotItemR
                                     + Vector3.forward * 0.35f;
             slotItem.rotation = Quaternion.Euler(Vector3.back * angle);
         }
@@ -285,20 +285,20 @@ public class SlotUI : BaseUI
         slotBtnInitPos = slotBtn.localPosition;
     }
 
-    void ArrowAnimation(int isLeft)
+    void ArrowAnimation(int direction)
     {
         float offset = 4.5f;
         Vector3 pos = arrowInitPos.position;
         // Passing -1 mirrors the spawn point across x = 0 for the right side, and the arrow then
-        // moves by -isLeft * offset.
-        pos.x *= isLeft;
+        // moves by -direction * offset.
+        pos.x *= direction;
         GameObject go = PoolManager.singleton.CreateEx(arrowPre);
         Renderer rd = go.transform.GetComponent<Renderer>();
         go.transform.position = pos;
         // The fade-in takes almost no time; turning and moving wait until it is done.
         rd.material.DOFade(1f, 0.01f).OnComplete(() =>
         {
-            if (isLeft == -1)
+            if (direction == -1)
             {
                 go.transform.rotation = Quaternion.Euler(180 * Vector3.up);
             }
@@ -307,7 +307,7 @@ public class SlotUI : BaseUI
                 go.transform.rotation = Quaternion.Euler(Vector3.zero);
             }
 
-            go.transform.DOMoveX(pos.x - isLeft * offset, arrowMoveTime).SetEase(Ease.Flash).OnComplete(() =>
+            go.transform.DOMoveX(pos.x - direction * offset, arrowMoveTime).SetEase(Ease.Flash).OnComplete(() =>
             {
                 PoolManager.singleton.DestroyEx(go);
             });

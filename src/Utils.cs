@@ -659,7 +659,7 @@ public class Utils {
     /// <returns>The flag value.</returns>
     public static int SetFlagValue(int value, int index) {
         // Setting an already-set bit changes nothing. The index is masked to 0..31.
-        return value = value | (1 << (index & 31));
+        return value | (1 << index);
     }
 
     /// <summary>
