@@ -80,7 +80,7 @@ namespace DG.Tweening
                 Debug.LogWarning("DOTween: the tween's target is null or destroyed, so it is not started");
                 return new Tweener { active = false };
             }
-            return Create((object)target, duration, prepare);
+            return Create(target, duration, prepare);
         }
 
         internal static bool Gone(object target)

@@ -222,8 +222,7 @@ namespace DG.Tweening
         public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3, int vibrato = 10, float randomness = 90, bool fadeOut = true)
         {
             if (target == null) return DOTween.Shortcut(null, duration, null);
-            Transform t = target.transform;
-            Tweener tween = Wiggle(t, duration, new Vector3(strength, strength, 0f), 2 * vibrato, false);
+            Tweener tween = Wiggle(target.transform, duration, new Vector3(strength, strength, 0f), 2 * vibrato, false);
             tween.target = target;
             return tween;
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's runtime services: Time, Application (scenes, persistentDataPath, quit),
-// Screen, Input, Debug, PlayerPrefs kept in a file, Resources with blank placeholders, and Random.
+// Screen, Debug, PlayerPrefs kept in a file, Resources with blank placeholders, and Random.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +17,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get { return 0.02f; } }
+        public static float fixedDeltaTime { get { return PlayerLoop.Step; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
 
         internal static void Advance(float step)

@@ -34,7 +34,7 @@ namespace jalriNor.Datas.Sqlites.Orm
 
     public abstract class SqliteOrmModel
     {
-        readonly string connection;
+        readonly string connectionString;
 
         protected abstract string GetDbName();
 
@@ -43,7 +43,7 @@ namespace jalriNor.Datas.Sqlites.Orm
         protected SqliteOrmModel()
         {
             string file = Path.Combine(UnityEngine.Application.persistentDataPath, GetDbName());
-            connection = new SqliteConnectionStringBuilder { DataSource = file }.ToString();
+            connectionString = new SqliteConnectionStringBuilder { DataSource = file }.ToString();
             if (!File.Exists(file))
             {
                 string data = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", Path.ChangeExtension(GetDbName(), ".sql"));
@@ -60,7 +60,7 @@ namespace jalriNor.Datas.Sqlites.Orm
 
         SqliteConnection Open()
         {
-            SqliteConnection db = new SqliteConnection(connection);
+            SqliteConnection db = new SqliteConnection(connectionString);
             db.Open();
             return db;
         }

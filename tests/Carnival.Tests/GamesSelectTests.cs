@@ -102,8 +102,8 @@ namespace Carnival.Tests
             Assert.Equal("prop_burstdart", ui.propRightBtn.GetComponent<UISprite>().spriteName);
             Assert.Equal("0", PropCount(ui.propLeftBtn));
             Assert.Equal("3", PropCount(ui.propRightBtn));
-            Assert.True(Shown(ui.gameLockInfo[2].btn.transform.Find("Select")));
-            Assert.False(Shown(ui.gameLockInfo[0].btn.transform.Find("Select")));
+            Assert.True(Shown(ui.gameLockInfo[(int)GameType.Balloon_Darts].btn.transform.Find("Select")));
+            Assert.False(Shown(ui.gameLockInfo[(int)GameType.Basketball].btn.transform.Find("Select")));
             Assert.Equal("X20", ui.startBtn.transform.Find("Ticket/Num").GetComponent<UILabel>().text);
             AssertNoErrors();
         }

@@ -36,9 +36,9 @@ namespace Carnival.Tests
             return b;
         }
 
-        static UIButton Button(Transform t, string path) { return At<UIButton>(t, path); }
+        static UIButton ButtonAt(Transform t, string path) { return At<UIButton>(t, path); }
 
-        static string Seconds(DateTime utc) { return ((long)(utc - new DateTime(1970, 1, 1)).TotalSeconds).ToString(); }
+        static string Seconds(DateTime utc) { return ((long)(utc - Utils.dtBase).TotalSeconds).ToString(); }
 
         static string Millis(DateTime utc) { return Utils.DateTimeToMillis(utc).ToString(); }
 
@@ -72,20 +72,20 @@ namespace Carnival.Tests
             Add<FlyManager>("FlyManager");
             Transform root = Add<UIRoot>("UI Root").transform;
             Transform main = Node("GameMainUI", root).transform;
-            Node("Tip", Button(main, "Achievement").transform);
-            Button(main, "DaliyReward");
-            At<UILabel>(Button(main, "LimitedTimeOffer").transform, "Time");
-            Transform setting = Button(main, "Setting").transform;
+            Node("Tip", ButtonAt(main, "Achievement").transform);
+            ButtonAt(main, "DaliyReward");
+            At<UILabel>(ButtonAt(main, "LimitedTimeOffer").transform, "Time");
+            Transform setting = ButtonAt(main, "Setting").transform;
             GameProducerDialogUI producer = Window<GameProducerDialogUI>("ProducerDialog", root, w => { });
-            producer.close = Button(producer.transform, "Close");
-            producer.closeBg = Button(producer.transform, "Bg");
+            producer.close = ButtonAt(producer.transform, "Close");
+            producer.closeBg = ButtonAt(producer.transform, "Bg");
             GameObject popList = Node("PopList", setting);
             popList.SetActiveRecursively(false);
             GameSetting gs = setting.gameObject.AddComponent<GameSetting>();
             gs.soundBtn = Toggle(popList.transform, "Sound");
             gs.musicBtn = Toggle(popList.transform, "Music");
             gs.gamePushBtn = Toggle(popList.transform, "Push");
-            gs.gameProducerBtn = Button(popList.transform, "Producer");
+            gs.gameProducerBtn = ButtonAt(popList.transform, "Producer");
             gs.gameProducerDialog = producer.transform;
             gs.setIconBg = At<UISprite>(setting, "Bg");
             gs.popList = popList;
@@ -94,12 +94,12 @@ namespace Carnival.Tests
             {
                 for (int d = 1; d <= 7; d++)
                 {
-                    Transform b = Button(w, "Rewards/Reward" + d).transform;
+                    Transform b = ButtonAt(w, "Rewards/Reward" + d).transform;
                     b.gameObject.AddComponent<UISprite>();
                     foreach (string p in new[] { "Ticket", "Ok" }) At<UISprite>(b, p);
                     foreach (string p in new[] { "Day", "Num" }) At<UILabel>(b, p);
                 }
-                Button(w, "Back");
+                ButtonAt(w, "Back");
             });
             daily.rewards = daily.transform.Find("Rewards");
             daily.backBtn = daily.transform.Find("Back").GetComponent<UIButton>();
@@ -108,7 +108,7 @@ namespace Carnival.Tests
             {
                 At<UIWidget>(w, "Games").height = 400;
                 At<UIScrollView>(w, "ScrollView");
-                Button(w, "Back");
+                ButtonAt(w, "Back");
             });
             ach.gamesParent = ach.transform.Find("Games");
             ach.gameScrollView = ach.transform.Find("ScrollView").GetComponent<UIScrollView>();
@@ -118,13 +118,13 @@ namespace Carnival.Tests
             LimitedTimeOfferUI offer = Window<LimitedTimeOfferUI>("LimitedTimeOfferUI", root, w =>
             {
                 for (int g = 0; g < 2; g++) At<UILabel>(At<UISprite>(w, "Goods/Goods" + g).transform, "Num");
-                At<UILabel>(Button(w, "Buy").transform, "Label");
+                At<UILabel>(ButtonAt(w, "Buy").transform, "Label");
                 At<UISprite>(w, "Buy");
             });
             offer.leftTime = At<UILabel>(offer.transform, "LeftTime");
             offer.describe = At<UILabel>(offer.transform, "Describe");
             offer.goodParent = offer.transform.Find("Goods");
-            offer.closeBtn = Button(offer.transform, "Close");
+            offer.closeBtn = ButtonAt(offer.transform, "Close");
             offer.buyBtn = offer.transform.Find("Buy").GetComponent<UIButton>();
             offer.iconBg = Node("IconBg", offer.transform).transform;
 
@@ -140,9 +140,9 @@ namespace Carnival.Tests
             hub.exitUI = exit;
             hub.exitTitle = At<UIWidget>(exit.transform, "Title").transform;
             hub.exitBottom = At<UIWidget>(exit.transform, "Bottom").transform;
-            hub.exitYesBtn = Button(exit.transform, "Yes");
-            hub.exitNoBtn = Button(exit.transform, "No");
-            hub.exitMoreGameBtn = Button(exit.transform, "MoreGame");
+            hub.exitYesBtn = ButtonAt(exit.transform, "Yes");
+            hub.exitNoBtn = ButtonAt(exit.transform, "No");
+            hub.exitMoreGameBtn = ButtonAt(exit.transform, "MoreGame");
             exit.SetActiveRecursively(false);
             hub.camMain = Add<Camera>("Main Camera").transform;
             hub.cam3d = cam3d.transform;
