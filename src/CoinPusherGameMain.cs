@@ -626,10 +626,10 @@ public class CoinPusherGameMain : MonoBehaviour
 	{
 		if(!GameContext.Instance.cp_gametime.Equals("null"))
 		{
-			System.TimeSpan l = System.DateTime.UtcNow.Subtract(new System.DateTime(long.Parse(GameContext.Instance.cp_gametime)));
+			System.TimeSpan offlineTime = System.DateTime.UtcNow.Subtract(new System.DateTime(long.Parse(GameContext.Instance.cp_gametime)));
 			// One coin is owed for every 540 seconds offline; the fraction is kept until the cast
 			// below.
-			double owedCoins = l.TotalSeconds / interval;
+			double owedCoins = offlineTime.TotalSeconds / interval;
 			int count = GameContext.Instance.cp_usercoin;
 			if(count >= initCoinNum - 20)
 			{

@@ -66,8 +66,8 @@ public class DollCatcherCollection : BaseBehaviour
 
             // A toy that still has children under "Delete" carries the 30 ticket bonus; those
             // children are removed below before the toy goes back to the pool.
-            Transform go = toysClass.transform.FindChild("Delete");
-            if (go.childCount > 0)
+            Transform deleteNode = toysClass.transform.FindChild("Delete");
+            if (deleteNode.childCount > 0)
             {
                 int tickets = 30;
                 GameContext.Instance.tickets += tickets;
@@ -76,7 +76,7 @@ public class DollCatcherCollection : BaseBehaviour
             }
             GameDollCatcherUI.singleton.ShowGetDoll();
             GameEffectManager.singleton.PlayWorldEffect(EffectType.flash_heavy, other.transform.position);
-            Utils.DestroyChild(go);
+            Utils.DestroyChild(deleteNode);
             PoolManager.singleton.DestroyEx(toysClass.gameObject);
 
             // The toy's type is read after pooling it; curDolls keeps one entry per type, so a new

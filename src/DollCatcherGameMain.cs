@@ -710,12 +710,12 @@ public class DollCatcherGameMain : BaseBehaviour
     /// Sets the trigger flag on the root collider and on its direct children only, not on deeper
     /// descendants.
     /// </summary>
-    private void SetCollider(Transform p, bool k)
+    private void SetCollider(Transform p, bool isTrigger)
     {
         Collider col = p.GetComponent<Collider>();
         if (col)
         {
-            col.isTrigger = k;
+            col.isTrigger = isTrigger;
         }
 
         for (int i = 0; i < p.childCount; ++i)
@@ -723,7 +723,7 @@ public class DollCatcherGameMain : BaseBehaviour
             col = p.GetChild(i).GetComponent<Collider>();
             if (col != null)
             {
-                col.isTrigger = k;
+                col.isTrigger = isTrigger;
             }
         }
     }

@@ -219,9 +219,9 @@ public class GameCoinPusherUI : GameBaseUI
 		}
 	}
 
-	public void SetNoCoinWinVisiable(bool k)
+	public void SetNoCoinWinVisiable(bool visible)
 	{
-		this.noCoin.gameObject.SetActiveRecursively(k);
+		this.noCoin.gameObject.SetActiveRecursively(visible);
 	}
 
 	public void ShowNoCoin()
@@ -277,8 +277,8 @@ public class GameCoinPusherUI : GameBaseUI
 		sprite.gameObject.SetActiveRecursively(true);
 		// Rises 30% of the NGUI screen height from the off-screen start set by DoComplete.
 		// SetUpdate(true) makes it run independent of timeScale.
-		float num = Utils.GetNGUIScreenSize().y * 0.3f;
-		sprite.transform.DOLocalMoveY(sprite.transform.localPosition.y + num, flyTime, false).SetEase(Ease.OutBack).SetUpdate(true).OnComplete(delegate
+		float riseHeight = Utils.GetNGUIScreenSize().y * 0.3f;
+		sprite.transform.DOLocalMoveY(sprite.transform.localPosition.y + riseHeight, flyTime, false).SetEase(Ease.OutBack).SetUpdate(true).OnComplete(delegate
 		{
 			// The side is freed after stayTime. The second coroutine waits for that flag and then
 			// parks and hides the sprite, so hiding never comes before stayTime.

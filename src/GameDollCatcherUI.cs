@@ -173,14 +173,14 @@ public class GameDollCatcherUI : GameBaseUI
 		{
 			DollCfgInfo dollCfgInfo = this.tmGameMain.targetDolls[j];
 			int count = dollCfgInfo.count;
-			int num = 0;
+			int caughtCount = 0;
 			for (int k = 0; k < this.tmGameMain.curDolls.Count; k++)
 			{
 				if (this.tmGameMain.curDolls[k].type == dollCfgInfo.type)
 				{
 					// Only the first curDolls entry of a matching type is used. With no match the
 					// slot shows 0 collected.
-					num = this.tmGameMain.curDolls[k].count;
+					caughtCount = this.tmGameMain.curDolls[k].count;
 					break;
 				}
 			}
@@ -188,7 +188,7 @@ public class GameDollCatcherUI : GameBaseUI
 			UISprite icon = child.FindChild("Icon").GetComponent<UISprite>();
 			UILabel label = child.FindChild("Icon/Label").GetComponent<UILabel>();
 			icon.spriteName = dollCfgInfo.GetToysIconName();
-			label.text = num + "/" + count.ToString();
+			label.text = caughtCount + "/" + count.ToString();
 			child.gameObject.SetActiveRecursively(true);
 		}
 	}
