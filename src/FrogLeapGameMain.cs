@@ -592,14 +592,14 @@ public class FrogLeapGameMain : MonoBehaviour
 		Debug.Log ("Reset ----- ");
 		
 		// InitGame runs only after the plane has finished its 0.3 s return tween.
-		Action re = delegate() {
+		Action onRecovered = delegate() {
 			InitGame();
 			if (func != null) {
 				func();
 			}
 		};
 		
-		RecoverPlaneToInitStatus (plane_tsf, planeQua.eulerAngles, re);
+		RecoverPlaneToInitStatus (plane_tsf, planeQua.eulerAngles, onRecovered);
 	}
 	
 	public IEnumerator ShowGoldHand(float time) {

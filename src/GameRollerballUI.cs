@@ -291,7 +291,7 @@ public class GameRollerballUI : GameBaseUI
 				rewardTicket.transform.DOScale(1.1f, 0.25f).SetLoops(4, LoopType.Yoyo).SetUpdate(true).OnComplete(delegate() 
 				{
 					cumulativeSpecialHoleEffect.enabled = false;
-				});;
+				});
 			});
 		}
 	}
@@ -326,7 +326,7 @@ public class GameRollerballUI : GameBaseUI
 				{
 					SetRewardVisiable(false, false);
 					sbGameMain.SlotCameraPlayReserve();
-				});;
+				});
 			});
 
 			sbGameMain.isShowRewardTicket = false;
@@ -350,14 +350,14 @@ public class GameRollerballUI : GameBaseUI
 		}	
 	}
 	
-	private void SetRewardVisiable(bool isBall, bool b)
+	private void SetRewardVisiable(bool isBall, bool visible)
 	{
-		// The background follows b; the ball, or the ticket and its label, show only when b is
-		// true and the type matches.
-		rewardBg.enabled = b;
-		rewardBall.enabled = isBall && b;
-		rewardTicket.enabled = !isBall && b;
-		rewardTicketNum.enabled = !isBall && b;
+		// The background follows visible; the ball, or the ticket and its label, show only when
+		// visible is true and the type matches.
+		rewardBg.enabled = visible;
+		rewardBall.enabled = isBall && visible;
+		rewardTicket.enabled = !isBall && visible;
+		rewardTicketNum.enabled = !isBall && visible;
 	}
 	
 	private void ShowRewardBonus(float time)

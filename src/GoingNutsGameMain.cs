@@ -83,8 +83,7 @@ public class GoingNutsGameMain : BaseBehaviour
 		cloudPre = TUSingleton<ResourcesManager>.singleton.Load<GameObject>("GoingNuts/Cloud");
 		SetFruitPre();
 
-		GameObject obj = new GameObject("Fruits");
-		fruitParent = obj.transform;
+		fruitParent = new GameObject("Fruits").transform;
 	}
 	
 	private void OnDestroy()

@@ -32,11 +32,11 @@ public class GoingNutsStakes : BaseBehaviour
 
 				Debug.Log("angle = " + angle);
 
-				Transform starsTsf = new GameObject(i + "_" + j).transform;
-				starsTsf.parent = transform;
-				starsTsf.localScale = Vector3.one;
-				starsTsf.rotation = Quaternion.identity;
-				starsTsf.position = treeTsf.position + (Mathf.Sin(angle) * Vector3.forward + Mathf.Cos(angle) * Vector3.right) * stepDis + Vector3.up * 25;
+				Transform spawnTsf = new GameObject(i + "_" + j).transform;
+				spawnTsf.parent = transform;
+				spawnTsf.localScale = Vector3.one;
+				spawnTsf.rotation = Quaternion.identity;
+				spawnTsf.position = treeTsf.position + (Mathf.Sin(angle) * Vector3.forward + Mathf.Cos(angle) * Vector3.right) * stepDis + Vector3.up * 25;
 			}
 		}
 	}

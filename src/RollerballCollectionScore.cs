@@ -114,7 +114,7 @@ public class RollerballCollectionScore : BaseBehaviour
 		isSlot = false;
 		isSpecialHole = false;
 
-		SoundType sd = SoundType.fx_RBall_down;
+		SoundType soundType = SoundType.fx_RBall_down;
 		for(int i = 0; i < transformCached.childCount; i++)
 		{
 			Transform childTsf = transformCached.GetChild(i);
@@ -128,7 +128,7 @@ public class RollerballCollectionScore : BaseBehaviour
 				GameRollerballUI.singleton.ShowSpecialBallEffect("Skee_scorebonus");
 				sbGameMain.isShowRewardBonus = true;
 
-				sd = SoundType.fx_RBall_special;
+				soundType = SoundType.fx_RBall_special;
 				
 				break;
 			}
@@ -144,7 +144,7 @@ public class RollerballCollectionScore : BaseBehaviour
 				sbGameMain.specialHoleCount++;
 
 				GameRollerballUI.singleton.ShowTicket(ticket);
-				sd = SoundType.fx_RBall_special;
+				soundType = SoundType.fx_RBall_special;
 				
 				break;
 			}
@@ -157,20 +157,20 @@ public class RollerballCollectionScore : BaseBehaviour
 
 				GameRollerballUI.singleton.ShowSpecialBallEffect("Skee_slots");
 
-				sd = SoundType.fx_RBall_special;
+				soundType = SoundType.fx_RBall_special;
 				
 				break;
 			}
 		}
 
-		UnityTUSingleton<SoundController>.singleton.Play(sd);
+		UnityTUSingleton<SoundController>.singleton.Play(soundType);
 
 		if(CheckHighestHole())
 		{
 			TUSingleton<GameEffectManager>.singleton.PlayWorldEffect(EffectType.rollerBall_normal, transformCached.position);
 		}
 
-		if(sd == SoundType.fx_RBall_special)
+		if(soundType == SoundType.fx_RBall_special)
 		{
 			TUSingleton<GameEffectManager>.singleton.PlayWorldEffect(EffectType.rollerBall_special, transformCached.position);
 		}

@@ -445,9 +445,9 @@ public class ShootGalleryGameMain :BaseBehaviour {
 	}
 
 	IEnumerator CreateDuckDelay(int count,float time,Vector3 pos,Vector3 angle,DuckType type){
-		int cc = 0;
+		int spawned = 0;
 		while(true){
-			if (cc >= count) {
+			if (spawned >= count) {
 				break;
 			}
 
@@ -456,7 +456,7 @@ public class ShootGalleryGameMain :BaseBehaviour {
 			if (!isFrozenDuck) {
 				CreateDuck (pos, angle, type);
 
-				cc++;
+				spawned++;
 				yield return new WaitForSeconds (time / count);
 			}
 
