@@ -72,24 +72,24 @@ public class FailedUI : TUSingleton<FailedUI>
 	
 	private void SetRewardText()
 	{
-		string t = "Get 10 seconds to play on";
+		string playOnText = "Get 10 seconds to play on";
 		if(GameBaseData.singleton.curGame == GameType.Roller_Ball)
 		{
-			t = "Get 3 ball to play on";
+			playOnText = "Get 3 ball to play on";
 		}
 		else if(GameBaseData.singleton.curGame == GameType.Shoot_Gallery)
 		{
-			t = "Get 5 seconds and 5 bullets to play on";
+			playOnText = "Get 5 seconds and 5 bullets to play on";
 		}
 		else if(GameBaseData.singleton.curGame == GameType.Doll_Catcher)
 		{
-			t = "Get 3 claw to play on";
+			playOnText = "Get 3 claw to play on";
 		}
 		else if(GameBaseData.singleton.curGame == GameType.Balloon_Darts)
 		{
-			t = "Get 10 seconds and 3 dart to play on";
+			playOnText = "Get 10 seconds and 3 dart to play on";
 		}
-		playOnDescribeLabel.text = t;
+		playOnDescribeLabel.text = playOnText;
 	}
 	
 	private void OpenAnimation()
@@ -248,21 +248,21 @@ public class FailedUI : TUSingleton<FailedUI>
 	
 	void FreshTicketPosition()
 	{
-		int num = 0;
+		int digits = 0;
 		// The label's left anchor moves left by 13 per digit, plus 14: 1250 tickets gives -66.
 		// Zero still counts as one digit.
 		int width = 13;
 		int allTickets = jalriNor.Cs.Singleton<GameContext>.Instance.tickets;
 		if(allTickets == 0)
 		{
-			num = 1;
+			digits = 1;
 		}
 		else
 		{
-			num = Utils.GetIntNum(allTickets);
+			digits = Utils.GetIntNum(allTickets);
 		}
 		UILabel label = ticketSprite.transform.FindChild("Label").GetComponent<UILabel>();
-		label.leftAnchor.absolute = -14 - num * width;
+		label.leftAnchor.absolute = -14 - digits * width;
 		label.text = " "+jalriNor.Cs.Singleton<GameContext>.Instance.tickets;
 	}
 }

@@ -222,9 +222,9 @@ public class GameBaseUI : BaseUI {
         	StopShowFinger();
 	}
 
-	protected void ShowPauseUI(bool k) {
+	protected void ShowPauseUI(bool isShow) {
 
-		if (k) {
+		if (isShow) {
 			TUSingleton<PauseUI>.singleton.Open();
 
 		} else {
@@ -233,9 +233,9 @@ public class GameBaseUI : BaseUI {
 		}
 	}
 
-	protected void ShowSuccessfulUI(bool k) {
+	protected void ShowSuccessfulUI(bool isShow) {
 
-		if (k) {
+		if (isShow) {
 			
 			TUSingleton<SuccessfulUI>.singleton.Open ();
 			++GameBaseData.singleton.gamePlayCount;
@@ -245,9 +245,9 @@ public class GameBaseUI : BaseUI {
 			TUSingleton<SuccessfulUI>.singleton.Close (null);
 	}
 
-	protected void ShowFailedUI(bool k) {
+	protected void ShowFailedUI(bool isShow) {
 		
-		if (k) {
+		if (isShow) {
 			
 			TUSingleton<FailedUI>.singleton.Open();
 			++GameBaseData.singleton.gamePlayCount;
@@ -365,12 +365,12 @@ public class GameBaseUI : BaseUI {
 			
 			// Fraction of time left for the bar and its colour: below 0.3 red, below 0.65 yellow,
 			// otherwise green.
-			float num = numDataDic["addTime"].num / GameBaseData.singleton.gameTimeMax;
+			float timeLeftRatio = numDataDic["addTime"].num / GameBaseData.singleton.gameTimeMax;
 			string spriteName = string.Empty;
 			
-			if (num < 0.3f)
+			if (timeLeftRatio < 0.3f)
 				spriteName = "Timeline_red";
-			else if(num < 0.65f)
+			else if(timeLeftRatio < 0.65f)
 				spriteName = "Timeline_yellow";
 			else
 				spriteName = "Timeline_green";
@@ -380,7 +380,7 @@ public class GameBaseUI : BaseUI {
 			if(!timeProgressBar.spriteName.Equals(spriteName))
 				timeProgressBar.spriteName = spriteName;
 
-			timeProgressBar.fillAmount = num;
+			timeProgressBar.fillAmount = timeLeftRatio;
 			
 			// In the last 5 seconds the pulse is slower (0.2 s) and the label turns red.
 			if (GameBaseData.singleton.gameTime <= 5) {
@@ -591,7 +591,7 @@ public class GameBaseUI : BaseUI {
 		
 		waitTime = Time.realtimeSinceStartup;
 		
-		UISprite widget1 = ticket.GetComponent<UISprite> ();
+		UISprite ticketWidget = ticket.GetComponent<UISprite> ();
 		UISprite bgWidget = ticket.FindChild ("Bg").GetComponent<UISprite> ();
 		UILabel textWidget = ticket.FindChild ("Text").GetComponent<UILabel> ();
 		
@@ -602,8 +602,8 @@ public class GameBaseUI : BaseUI {
 		float targeHPosX = -Utils.GetNGUIScreenSize ().x * 0.5f + 15;
 		float orginPosX = ticket.localPosition.x - bgWidth;
 		
-		widget1.leftAnchor.absolute = -85 - bgWidth;
-		widget1.rightAnchor.absolute = -27 - bgWidth;
+		ticketWidget.leftAnchor.absolute = -85 - bgWidth;
+		ticketWidget.rightAnchor.absolute = -27 - bgWidth;
 		bgWidget.rightAnchor.absolute = 27 + bgWidth;
 		textWidget.rightAnchor.absolute = 15 + bgWidth;
 		
@@ -612,7 +612,7 @@ public class GameBaseUI : BaseUI {
 		if (isPlayOver) {
 			
 			isPlayOver = false;
-			widget1.SetAnchor((Transform)null);
+			ticketWidget.SetAnchor((Transform)null);
 			
 			ticket.DOLocalMoveX (targeHPosX, 0.5f).SetEase (Ease.OutBack).SetUpdate (true).OnComplete (() => {
 				
@@ -622,7 +622,7 @@ public class GameBaseUI : BaseUI {
 						
 						// Anchor is restored only after sliding back so the popup stays with its
 						// parent layout.
-						widget1.SetAnchor (widget1.transform.parent);
+						ticketWidget.SetAnchor (ticketWidget.transform.parent);
 						
 						isPlayOver = true;
 					});

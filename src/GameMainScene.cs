@@ -361,7 +361,7 @@ public class GameMainScene : BaseUI
         StartCoroutine(CheckTutorial());
     }
 
-    private void DaliyAndLimitOfferUIVisiable(bool v)
+    private void DaliyAndLimitOfferUIVisiable(bool visible)
     {
 		try
         {
@@ -370,8 +370,8 @@ public class GameMainScene : BaseUI
 			// both buttons.
 			if(System.DateTime.Parse(GameBaseData.singleton.gameServerTime).Subtract(System.DateTime.Parse(jalriNor.Cs.Singleton<GameContext>.Instance.gamelatestdate)).TotalHours<48 && !jalriNor.Cs.Singleton<GameContext>.Instance.gamefree && jalriNor.Cs.Singleton<GameContext>.Instance.playcount >= 8)
             {
-                limitedTimeOfferBtn.gameObject.SetActiveRecursively(v);
-                if (v == true)
+                limitedTimeOfferBtn.gameObject.SetActiveRecursively(visible);
+                if (visible == true)
                 {
                     limitedTime = limitedTimeOfferBtn.GetComponentInChildren<UILabel>();
                     ShowTime();
@@ -381,7 +381,7 @@ public class GameMainScene : BaseUI
             {
                 limitedTimeOfferBtn.gameObject.SetActiveRecursively(false);
             }
-            daliyBtn.gameObject.SetActiveRecursively(v);
+            daliyBtn.gameObject.SetActiveRecursively(visible);
         }
         catch (Exception) 
         {
@@ -498,9 +498,9 @@ public class GameMainScene : BaseUI
         {
             DateTime serverTime = System.DateTime.Parse(GameBaseData.singleton.gameServerTime);//current time
             // Deadline is gamelatestdate plus 48 hours; the label shows the time left until then.
-            DateTime oldTime = System.DateTime.Parse(jalriNor.Cs.Singleton<GameContext>.Instance.gamelatestdate).AddHours(48);//cds 48
+            DateTime deadline = System.DateTime.Parse(jalriNor.Cs.Singleton<GameContext>.Instance.gamelatestdate).AddHours(48);//cds 48
 
-            TimeSpan ts = oldTime.Subtract(serverTime);
+            TimeSpan ts = deadline.Subtract(serverTime);
 
             limitedTime.text = Utils.CoverTimeHHMMSS(48, ts);
             // The server time is moved forward one second each tick instead of being fetched

@@ -76,12 +76,12 @@ public class GameSetting : BaseBehaviour
 		SetIconStatus(gamePushBtn.transform, jalriNor.Cs.Singleton<GameContext>.Instance.game_push == 1);
     }
 
-    private void SetIconStatus(Transform t, bool b)
+    private void SetIconStatus(Transform t, bool isOn)
     {
         // Each button must have a child named Icon_forbit; it shows when the option is off.
-        t.FindChild("Icon_forbit").GetComponent<UISprite>().enabled = !b;
+        t.FindChild("Icon_forbit").GetComponent<UISprite>().enabled = !isOn;
         UISprite s = t.GetComponent<UISprite>();
-        if (b)
+        if (isOn)
         {
             s.spriteName = "Background_blue";
         }

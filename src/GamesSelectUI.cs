@@ -150,7 +150,7 @@ public class GamesSelectUI : BaseUI
             {
                 PoolManager.singleton.DestroyEx(TUSingleton<DialogUI>.singleton.gameObjectCached);
             }
-            else if(isShowToPlayWinShow)
+            else if(isHowToPlayWinShow)
             {
                 if(isAnimationOver)
                 {
@@ -249,9 +249,9 @@ public class GamesSelectUI : BaseUI
         // in view. If GetIntNum returns 3, the anchor is -30 - 30 = -60.
         int interval = 10;
 
-        int ticketInt = Utils.GetIntNum(GameContext.Instance.tickets);
+        int ticketDigits = Utils.GetIntNum(GameContext.Instance.tickets);
         UILabel label = ticketTsf.GetComponent<UILabel>();
-        label.leftAnchor.absolute = -30 - ticketInt * interval;
+        label.leftAnchor.absolute = -30 - ticketDigits * interval;
 
         ticketTsf.text = " " + GameContext.Instance.tickets.ToString();
 
@@ -277,11 +277,11 @@ public class GamesSelectUI : BaseUI
         }
     }
 
-    private bool isShowToPlayWinShow;
-    void SetHowToPlayWindowVisiable(bool k)
+    private bool isHowToPlayWinShow;
+    void SetHowToPlayWindowVisiable(bool visible)
     {
-        howToShow.gameObject.SetActiveRecursively(k);
-        isShowToPlayWinShow = k;
+        howToShow.gameObject.SetActiveRecursively(visible);
+        isHowToPlayWinShow = visible;
     }
 
     void BuyProp(PropType type)

@@ -26,11 +26,11 @@ public static class SaveLoad
 			return;
 		}
 		
-		int Id = parent.GetInstanceID();
+		int parentId = parent.GetInstanceID();
 		List<Storage> coins = new List<Storage>();
 		foreach (Transform tran in trans)
 		{
-			if (tran && tran.GetInstanceID() != Id)
+			if (tran && tran.GetInstanceID() != parentId)
 			{
 				Storage store = new Storage ();
 				// type keeps its default of 0, the only type the loader maps to a coin.

@@ -385,10 +385,10 @@ public class SlotUI : BaseUI
         {
             try
             {
-                DateTime serverTime = DateTime.UtcNow;
+                DateTime now = DateTime.UtcNow;
                 // When the stored next free time has been reached, the spin is free and the next
                 // one is scheduled right away.
-                var timeSpan = serverTime.Subtract(Utils.MillsToDateTime(double.Parse(Singleton<GameContext>.Instance.slot)));
+                var timeSpan = now.Subtract(Utils.MillsToDateTime(double.Parse(Singleton<GameContext>.Instance.slot)));
                 if (timeSpan.TotalMilliseconds >= 0)
                 {
                     FreeSlot();
@@ -413,10 +413,10 @@ public class SlotUI : BaseUI
         ShowNextFreetime(false);
     }
 
-    void ShowNextFreetime(bool key)
+    void ShowNextFreetime(bool visible)
     {
-        isShowNextFreetime = key;
-        nextFreeTimeLabel.enabled = key;
+        isShowNextFreetime = visible;
+        nextFreeTimeLabel.enabled = visible;
     }
 
     void SetSlotBtnTextVisiable(bool isFree)

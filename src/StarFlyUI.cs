@@ -15,19 +15,19 @@ public class StarFlyUI : BaseBehaviour
         transformCached.position = startPos;
         transformCached.localScale = Vector3.zero * 0.3f;
 
-        float time1 = 0.2f;
-        float time2 = 0.3f;
-        float time3 = 0.5f;
+        float popTime = 0.2f;
+        float holdTime = 0.3f;
+        float flyTime = 0.5f;
 
         // SetUpdate(true) uses unscaled time, so the effect still plays while Time.timeScale is 0.
-        transformCached.DOScale(Vector3.one, time1).SetEase(Ease.OutQuad).SetUpdate(true);
-        transformCached.DORotate(Vector3.forward * 360, time1,  RotateMode.FastBeyond360).SetEase(Ease.OutFlash).SetUpdate(true);
-        transformCached.DOMove(startPos + Random.Range(-0.06f,0.06f) * Vector3.right + Random.Range(-0.06f,0.06f) * Vector3.up, time1).SetEase(Ease.OutFlash).SetUpdate(true).OnComplete(()=>
+        transformCached.DOScale(Vector3.one, popTime).SetEase(Ease.OutQuad).SetUpdate(true);
+        transformCached.DORotate(Vector3.forward * 360, popTime,  RotateMode.FastBeyond360).SetEase(Ease.OutFlash).SetUpdate(true);
+        transformCached.DOMove(startPos + Random.Range(-0.06f,0.06f) * Vector3.right + Random.Range(-0.06f,0.06f) * Vector3.up, popTime).SetEase(Ease.OutFlash).SetUpdate(true).OnComplete(()=>
         {
-            transformCached.DOScaleZ(2, time2).SetUpdate(true).OnComplete(()=>
+            transformCached.DOScaleZ(2, holdTime).SetUpdate(true).OnComplete(()=>
             {
-                transformCached.DOScale(Vector3.one * 0.5f, time3).SetEase(Ease.OutQuad).SetUpdate(true);
-                transformCached.DOMove(endPos, time3, false).SetEase(Ease.OutFlash).SetUpdate(true).OnComplete(()=>
+                transformCached.DOScale(Vector3.one * 0.5f, flyTime).SetEase(Ease.OutQuad).SetUpdate(true);
+                transformCached.DOMove(endPos, flyTime, false).SetEase(Ease.OutFlash).SetUpdate(true).OnComplete(()=>
                 {
                     // The flying star goes back to the pool only after it reaches endPos.
                     PoolManager.singleton.DestroyEx(gameObjectCached);

@@ -98,36 +98,36 @@ public class SuccessfulUI : TUSingleton<SuccessfulUI>
 	private int GetHighestScore()
 	{
 		// Unlisted game types return 0. Doll_Catcher reads a highest level rather than a score.
-		int num=0;
+		int highestScore=0;
 		if (GameBaseData.singleton.curGame==GameType.Balloon_Darts)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.bd_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.bd_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Basketball)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.bm_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.bm_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Doll_Catcher)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.tm_highest_level;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.tm_highest_level;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Frog_Leap)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.fl_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.fl_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Going_Nuts)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.gn_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.gn_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Roller_Ball)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.sb_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.sb_highest_score;
 		}
 		else if (GameBaseData.singleton.curGame==GameType.Shoot_Gallery)
 		{
-			num=jalriNor.Cs.Singleton<GameContext>.Instance.cd_highest_score;
+			highestScore=jalriNor.Cs.Singleton<GameContext>.Instance.cd_highest_score;
 		}
-		return num;
+		return highestScore;
 	}
 
 
