@@ -34,7 +34,7 @@ public class BaseUI : BaseBehaviour
 			}
 
 			tutorialWidget = finger.GetComponent<UIWidget> ();
-			fingerInitLocalPos = finger.transform.localPosition;
+			fingerInitLocalPos = finger.localPosition;
 			// The anchor is removed so the tweens can move the finger freely without NGUI snapping
 			// it back.
 			tutorialWidget.SetAnchor((Transform)null);
@@ -69,7 +69,7 @@ public class BaseUI : BaseBehaviour
 		{	
 			tutorialBgSprite.DOKill();
 		}
-		finger.transform.DOKill();
+		finger.DOKill();
 		fingerSq.Kill();
 	}
 
@@ -78,7 +78,7 @@ public class BaseUI : BaseBehaviour
 		UpdateFinger(delegate()
 		{
 			// Durations are multiplied by timeScale, so a timeScale of 0 gives zero-length tweens.
-			finger.transform.DOLocalMove(fingerInitLocalPos + fingerOffset, 1 * Time.timeScale).SetLoops(-1);
+			finger.DOLocalMove(fingerInitLocalPos + fingerOffset, 1 * Time.timeScale).SetLoops(-1);
 		});
 	}
 
@@ -87,8 +87,8 @@ public class BaseUI : BaseBehaviour
 		UpdateFinger(delegate()
 		{
 			fingerSq = DOTween.Sequence();
-			fingerSq.Append(finger.transform.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + fingerOffset, 0.5f * Time.timeScale));
+			fingerSq.Append(finger.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + fingerOffset, 0.5f * Time.timeScale));
 			fingerSq.SetLoops(-1);
 		});
 	}
@@ -98,24 +98,24 @@ public class BaseUI : BaseBehaviour
 		UpdateFinger(delegate()
 		{
 			fingerSq = DOTween.Sequence();
-			float s = Utils.GetNGUIScreenSize().y * 0.07f;
+			float legLength = Utils.GetNGUIScreenSize().y * 0.07f;
 			// Each leg goes out and back twice, then snaps home. The distance is 7% of the NGUI
 			// screen height.
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + Vector3.up * s, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
-					finger.transform.localPosition = fingerInitLocalPos;
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + Vector3.up * legLength, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
+					finger.localPosition = fingerInitLocalPos;
 				}));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + Vector3.right * s, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
-					finger.transform.localPosition = fingerInitLocalPos;
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + Vector3.right * legLength, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
+					finger.localPosition = fingerInitLocalPos;
 				}));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + Vector3.down * s, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
-					finger.transform.localPosition = fingerInitLocalPos;
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + Vector3.down * legLength, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
+					finger.localPosition = fingerInitLocalPos;
 				}));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + Vector3.left * s, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + Vector3.left * legLength, 1 * Time.timeScale).SetLoops(2).SetEase(Ease.Flash).OnStepComplete(delegate() {
 					// After the last leg the finger moves to pos in world space, ready for the
 					// scale pulse that follows.
-					finger.transform.position = pos;
+					finger.position = pos;
 				}));
-			fingerSq.Append(finger.transform.DOScale(0.8f, 1 * Time.timeScale).SetEase(Ease.OutQuad).SetLoops(4, LoopType.Yoyo));
+			fingerSq.Append(finger.DOScale(0.8f, 1 * Time.timeScale).SetEase(Ease.OutQuad).SetLoops(4, LoopType.Yoyo));
 			fingerSq.SetLoops(-1);
 		});
 	}
@@ -139,11 +139,11 @@ public class BaseUI : BaseBehaviour
 	{
 		if (GameBaseData.singleton.gameLevel == 0)
 		{
-			finger.transform.position = pos;
-			finger.transform.localScale = Vector3.one;
+			finger.position = pos;
+			finger.localScale = Vector3.one;
 			finger.gameObject.SetActiveRecursively(true);
 			tutorialWidget.enabled = true;
-			finger.transform.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
+			finger.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
             
 		}
 	}
@@ -153,13 +153,13 @@ public class BaseUI : BaseBehaviour
 		UpdateFinger(delegate()
 		{
 			fingerSq = DOTween.Sequence();
-			fingerSq.Append(finger.transform.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos + fingerOffset, 0.5f * Time.timeScale).OnComplete(delegate(){
-					finger.transform.localScale = Vector3.one;
-					finger.transform.localPosition = fingerInitLocalPos;
+			fingerSq.Append(finger.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos + fingerOffset, 0.5f * Time.timeScale).OnComplete(delegate(){
+					finger.localScale = Vector3.one;
+					finger.localPosition = fingerInitLocalPos;
 				}));
-			fingerSq.Append(finger.transform.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
-			fingerSq.Append(finger.transform.DOLocalMove(fingerInitLocalPos - fingerOffset, 0.5f * Time.timeScale));
+			fingerSq.Append(finger.DOScale(0.8f, 0.8f * Time.timeScale).SetEase(Ease.OutQuad));
+			fingerSq.Append(finger.DOLocalMove(fingerInitLocalPos - fingerOffset, 0.5f * Time.timeScale));
 			fingerSq.SetLoops(-1);
 		});
 	}
@@ -181,8 +181,8 @@ public class BaseUI : BaseBehaviour
 					{
 						tutorialBgSprite.alpha = 1.0f;
 					}
-					finger.transform.localPosition = fingerInitLocalPos;
-					finger.transform.localScale = Vector3.one;
+					finger.localPosition = fingerInitLocalPos;
+					finger.localScale = Vector3.one;
 					tutorialWidget.SetAnchor((Transform)null);
 					finger.gameObject.SetActiveRecursively(true);
 					tutorialWidget.enabled = true;

@@ -27,9 +27,9 @@ public class ReadTerrainData : MonoBehaviour {
 				Transform child = parent.GetChild (j);
 				TerrainData terrain = new TerrainData ();
 				terrain.name = child.name.Split (',') [1];
-				terrain.pos = child.transform.position;
-				terrain.rota = child.transform.rotation.eulerAngles;
-				terrain.scale = child.transform.localScale;
+				terrain.pos = child.position;
+				terrain.rota = child.rotation.eulerAngles;
+				terrain.scale = child.localScale;
 				terrainInfo.ltd.Add (terrain);
 			}
 			mTerrainData.Add (terrainInfo);
