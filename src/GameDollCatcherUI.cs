@@ -104,8 +104,8 @@ public class GameDollCatcherUI : GameBaseUI
 			fingerWidget.SetAnchor(null);
 			// The anchor is dropped while the finger is placed over the joystick's screen
 			// position, then re-anchored to the parent at that spot.
-			this.finger.transform.position = Utils.GetScreenPos(this.tmGameMain.joystickTsf.position, null);
-			fingerWidget.SetAnchor(this.finger.transform.parent);
+			this.finger.position = Utils.GetScreenPos(this.tmGameMain.joystickTsf.position, null);
+			fingerWidget.SetAnchor(this.finger.parent);
 			base.StartCoroutine(this.StartShowFinger());
 			this.tmGameMain.Play();
 			this.FreshIcon();
